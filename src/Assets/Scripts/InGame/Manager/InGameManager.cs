@@ -161,6 +161,7 @@ public class InGameManager : MonoBehaviour
 #region UnityFunction
     void Awake()
     {
+        Common.InGmaeManager = this;
         if (PlatformToolsManager.Instance.isiPhoneXDevice)
         {
             uiRoot.fitWidth = true;

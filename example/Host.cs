@@ -1,0 +1,300 @@
+// The host: plays the part of the Unity player that the game's scripts run in. It builds what the
+// scene files would hold, runs the player loop and turns command-line actions into what a player does,
+// then prints what the screen shows that changed.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Host
+{
+    public static TextWriter output = Console.Out;
+    public static int seed = 1;
+
+    static string startMode;
+    static Dictionary<string, string> screen = new Dictionary<string, string>();
+
+    public static int Main(string[] args)
+    {
+        if (args.Length == 0)
+        {
+            output.WriteLine("usage: <start> [action ...]  (see README.md)");
+            return 1;
+        }
+
+        Start(args[0]);
+        for (int i = 1; i < args.Length;)
+        {
+            int count = ArgumentCount(args[i]);
+            Do(args[i], args.Skip(i + 1).Take(count).ToArray());
+            i += count + 1;
+        }
+        return 0;
+    }
+
+    static int ArgumentCount(string action)
+    {
+        switch (action)
+        {
+            case "aim": return 2;
+            case "wait": case "press": case "key": case "popup": case "recv": return 1;
+            default: return 0;
+        }
+    }
+
+    #region Start
+
+    public static void Start(string start)
+    {
+        PlayerLoop.Reset();
+        Common.nowStageData = null;
+        Common.InGmaeManager = null;
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        UnityEngine.Random.InitState(seed);
+        screen.Clear();
+
+        startMode = start;
+        SceneManager.sceneBuilder = BuildScene;
+        output.WriteLine("> start " + start);
+        SceneManager.LoadScene("Boot");
+        PlayerLoop.Frame();
+        PrintScreen();
+    }
+
+    static void BuildScene(string sceneName)
+    {
+        if (sceneName == "Boot")
+            BuildBoot();
+        else if (sceneName.StartsWith("Map_"))
+            BuildInGame();
+        else
+            output.WriteLine("scene " + sceneName + " loaded");
+    }
+
+    static void BuildBoot()
+    {
+        string[] parts = startMode.Split(':');
+        GameObject boot = new GameObject("GameStarter");
+        boot.SetActive(false);
+        GameStarter starter = boot.AddComponent<GameStarter>();
+        starter.gamePlayMode = (GamePlayMode)Enum.Parse(typeof(GamePlayMode), parts[0]);
+        if (parts.Length > 1)
+            starter.stageIndex = int.Parse(parts[1]);
+        boot.SetActive(true);
+    }
+
+    #endregion
+
+    #region InGame scene
+
+    // Child objects that the game looks up by path, with the components it reads from them.
+    static readonly string[] inGameLayout =
+    {
+        "magzineInfoUI=TweenAlpha", "remainScopeTimeGameZoomUI=TweenAlpha", "warringAlertUI=TweenAlpha",
+        "startGroup/StageLabel=UILabel", "comboGroups/ComboLabel=UILabel", "goLabel=AudoDelayDeactive",
+        "stageSuccessResultGroup/ScoreLabel=UILabel", "stageSuccessResultGroup/PrizeLabel=UILabel",
+        "stageSuccessResultGroup/MedalSprite=UISprite", "stageSuccessResultGroup/MedalSprite/WinRay",
+        "stageSuccessResultGroup/UserInfoGroup/Value=UILabel", "stageSuccessResultGroup/UserInfoGroup/Progress Bar=UISlider",
+        "stageSuccessResultGroup/UserInfoGroup/Progress Bar/ProgressLabel=UILabel",
+        "stageSuccessResultGroup/Buttons/MainButton=UIGrid", "stageSuccessResultGroup/Buttons/MainButton/NextStageButton",
+        "stageFailResultGroup/ContinueButtonGroups/ContinueButtonUseCash/CashLabel=UILabel",
+        "stageFailResultGroup/BulletGroups/ContinueAddBulletLabel=UILabel", "stageFailResultGroup/ContinueDescLabel=UILabel",
+        "stageFailResultGroup/Buttons",
+        "rushResultGroup/ScoreLabel=UILabel", "rushResultGroup/BestScore=UILabel", "rushResultGroup/NewRecordMark",
+        "rushResultGroup/PrizeLabel=UILabel", "rushResultGroup/Buttons",
+        "levelupGroup/Level/LevelLabel=UILabel",
+        "disableWindUseItemButton=UIButton", "disableWindUseItemButton/Value=UILabel", "disableWindUseItemButton/Value/BG=UILabel",
+        "zoomUseItemButton=UIButton", "zoomUseItemButton/Value=UILabel", "zoomUseItemButton/Value/BG=UILabel",
+        "windContainer/WindDirArrow", "windContainer/WindPowerLabel=UILabel",
+        "setWinnerGroup/TurnLabel=UILabel", "setWinnerGroup/Player1Name=UILabel", "setWinnerGroup/Player2Name=UILabel",
+        "setWinnerGroup/Player1ScoreLabel=UILabel", "setWinnerGroup/Player2ScoreLabel=UILabel",
+        "playerTurnGroup=UILabel", "playerTurnGroup/TurnLabel=UILabel", "playerTurnGroup/BG=UISprite",
+        "bulletRemainCountGroup/BulletRemainCountLabel=UILabel", "bulletRemainCountGroup/BulletSprite=UISprite",
+        "bulletRemainCountGroup/BulletNameLabel=UILabel",
+    };
+
+    static void BuildInGame()
+    {
+        GameObject root = new GameObject("InGame");
+        root.SetActive(false);
+
+        GameObject envParticle = new GameObject("EnvParticle");
+        envParticle.AddComponent<ParticleSystem>();
+
+        InGameManager inGame = root.AddComponent<InGameManager>();
+        inGame.mainPlayer = BuildPlayer(root, "MainPlayer", new Vector3(0, 1.6f, 0));
+        inGame.rivalPlayer = BuildPlayer(root, "RivalPlayer", new Vector3(6, 1.6f, 0));
+        inGame.offlineBattlePlayer2 = BuildPlayer(root, "OfflineBattlePlayer2", new Vector3(6, 1.6f, 0));
+        Fill(inGame, root.transform, "stageController", "bulletController");
+        Fill(inGame.stageInfoTop, inGame.stageInfoTop.transform);
+        Fill(inGame.singleModeInfoTop, inGame.singleModeInfoTop.transform);
+        Fill(inGame.multiTunbaseInfoTop, inGame.multiTunbaseInfoTop.transform, "eventListener");
+
+        foreach (string entry in inGameLayout)
+        {
+            string[] pathType = entry.Split('=');
+            GameObject node = Node(root.transform, pathType[0]);
+            if (pathType.Length > 1)
+                node.AddComponent(FindType(pathType[1]));
+        }
+
+        root.SetActive(true);
+    }
+
+    static PlayerManager BuildPlayer(GameObject root, string name, Vector3 position)
+    {
+        GameObject playerObject = Node(root.transform, name);
+        playerObject.transform.position = position;
+        PlayerManager player = playerObject.AddComponent<PlayerManager>();
+        Fill(player, playerObject.transform, "equipGunController");
+        return player;
+    }
+
+    // Gives every GameObject or component field of the component an object of its own, named after the field.
+    static void Fill(Component component, Transform under, params string[] skip)
+    {
+        foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            if (skip.Contains(field.Name) || field.GetValue(component) != null)
+                continue;
+
+            if (field.FieldType == typeof(GameObject))
+                field.SetValue(component, Node(under, field.Name));
+            else if (typeof(Component).IsAssignableFrom(field.FieldType))
+                field.SetValue(component, Node(under, field.Name).AddComponent(field.FieldType));
+        }
+    }
+
+    static GameObject Node(Transform parent, string path)
+    {
+        foreach (string part in path.Split('/'))
+        {
+            Transform child = parent.Find(part);
+            if (child == null)
+            {
+                child = new GameObject(part).transform;
+                child.SetParent(parent, false);
+            }
+            parent = child;
+        }
+        return parent.gameObject;
+    }
+
+    static Type FindType(string name)
+    {
+        return typeof(InGameManager).Assembly.GetTypes().First(t => t.Name == name);
+    }
+
+    #endregion
+
+    #region Actions
+
+    public static void Do(string action, params string[] args)
+    {
+        output.WriteLine("> " + action + (args.Length > 0 ? " " + string.Join(" ", args) : string.Empty));
+        switch (action)
+        {
+            case "wait":
+                for (int frame = 0; frame < Mathf.CeilToInt(float.Parse(args[0], CultureInfo.InvariantCulture) / PlayerLoop.frameTime); frame++)
+                {
+                    PlayerLoop.Frame();
+                    PrintScreen(true);
+                }
+                break;
+            case "press":
+                Press(args[0]);
+                break;
+            case "hold":
+            case "release":
+                UIEventListener.Get(Common.InGmaeManager.fireButton.gameObject).Press(action == "hold");
+                PlayerLoop.Frame();
+                break;
+            case "aim":
+                Input.SetAxis("Mouse X", float.Parse(args[0], CultureInfo.InvariantCulture));
+                Input.SetAxis("Mouse Y", float.Parse(args[1], CultureInfo.InvariantCulture));
+                PlayerLoop.Frame();
+                break;
+            case "key":
+                Input.SetKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), args[0]));
+                PlayerLoop.Frame();
+                break;
+            case "pause":
+            case "resume":
+                PlayerLoop.ApplicationPause(action == "pause");
+                PlayerLoop.Frame();
+                break;
+            case "popup":
+                PopupDialogController popup = UnityEngine.Object.FindObjectOfType<PopupDialogController>();
+                if (popup == null)
+                    output.WriteLine("no popup is open");
+                else if (args[0] == "ok")
+                    popup.OnOk();
+                else
+                    popup.OnCancel();
+                PlayerLoop.Frame();
+                break;
+            default:
+                output.WriteLine("unknown action " + action);
+                break;
+        }
+        PrintScreen();
+    }
+
+    // A button's handler by name on the scene's objects, as NGUI's UIButton calls it.
+    static void Press(string handler)
+    {
+        foreach (MonoBehaviour behaviour in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+        {
+            if (behaviour.GetType().GetMethod(handler, BindingFlags.Public | BindingFlags.Instance) != null)
+            {
+                behaviour.gameObject.SendMessage(handler);
+                PlayerLoop.Frame();
+                return;
+            }
+        }
+        output.WriteLine("no button calls " + handler);
+    }
+
+    #endregion
+
+    #region Screen
+
+    // What changed since the last print; while waiting, only what came into view (a popup that soon goes).
+    static void PrintScreen(bool isAppearedOnly = false)
+    {
+        Dictionary<string, string> now = new Dictionary<string, string>();
+        foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
+        {
+            if (!label.name.EndsWith("BG") && !string.IsNullOrEmpty(label.text))
+                now[PathOf(label.transform)] = label.text;
+        }
+
+        foreach (KeyValuePair<string, string> entry in now.OrderBy(e => e.Key))
+        {
+            string before;
+            if (!screen.TryGetValue(entry.Key, out before) || (before != entry.Value && !isAppearedOnly))
+                output.WriteLine("  " + entry.Key + ": " + entry.Value.Replace("\n", " "));
+            else if (isAppearedOnly)
+                now[entry.Key] = before;
+        }
+        screen = now;
+
+        foreach (Exception exception in PlayerLoop.exceptions)
+            output.WriteLine("  exception: " + exception.GetType().Name + ": " + exception.Message);
+        PlayerLoop.exceptions.Clear();
+    }
+
+    static string PathOf(Transform transform)
+    {
+        string path = transform.name;
+        for (transform = transform.parent; transform != null && transform.name != "InGame"; transform = transform.parent)
+            path = transform.name + "/" + path;
+        return path;
+    }
+
+    #endregion
+}

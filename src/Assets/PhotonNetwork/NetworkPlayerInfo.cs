@@ -1,0 +1,4 @@
+public class NetworkPlayerInfo
+{
+	public string DisplayName;
+}

@@ -1,0 +1,6 @@
+public class ArmData
+{
+	public int		limitLevel;
+
+	public float	reloadSpeed;
+}

@@ -1,0 +1,6 @@
+public enum FileType
+{
+	prefab,
+	texture,
+	text,
+}

@@ -1,0 +1,4 @@
+public class HelpItemData
+{
+	public int		limitLevel;
+}

@@ -1,0 +1,13 @@
+public enum InGameFlowState
+{
+	Initilaize,
+	Start,
+	Wait,
+	FlyBullet,
+	ReachedBullet,
+	End,
+
+	Network_Wait,
+	Network_TurnTimeOut,
+	Network_End,
+}

@@ -1,0 +1,10 @@
+public enum MainLobbyMenu
+{
+	SingleStage,
+	SingleMode,
+	Multi,
+	ItemShop,
+	ChargeShop,
+
+	Size,
+}

@@ -1,0 +1,8 @@
+public enum MedalType
+{
+	BronzeMedal,
+	SilverMedal,
+	GoldMedal,
+
+	Size,
+}

@@ -1,0 +1,5 @@
+public enum MultiRematchPopupType
+{
+	MB_OKCancle,
+	MB_Cancle,
+}

@@ -1,0 +1,8 @@
+public class ShopData
+{
+	public enum ChargeType
+	{
+		_Gold,
+		_Dia,
+	}
+}

@@ -1,0 +1,6 @@
+public enum StageEndState
+{
+	NotYet,
+	Success,
+	Fail,
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class GameStarter : MonoBehaviour
+{
+    public GamePlayMode gamePlayMode;
+    public int stageIndex;
+
+    void Start()
+    {
+#region Boot
+        Prefs.Initialize();
+        GameDataBase.GetInstance().LoadData();
+        Common.mainUserInfo = new UserInfo();
+        Common.mainUserInfo.LoadData();
+#endregion
+
+#region Lobby
+        GameManager.Instance.gamePlayMode = gamePlayMode;
+        Common.nowStageData = GameDataBase.GetInstance().stageDatase[stageIndex];
+        SceneManager.LoadScene(Common.nowStageData.mapSceneName);
+#endregion
+    }
+}

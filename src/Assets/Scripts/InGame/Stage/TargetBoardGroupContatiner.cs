@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class TargetBoardGroupContatiner : MonoBehaviour
+{
+    public void CheckReBuildTagerGroup()
+    {
+    }
+}

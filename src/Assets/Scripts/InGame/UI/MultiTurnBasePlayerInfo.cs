@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class MultiTurnBasePlayerInfo : MonoBehaviour
+{
+    public void SetWinTrophy(bool isWin)
+    {
+    }
+
+    public void SetEmoticon(int emoticonIndex)
+    {
+    }
+}

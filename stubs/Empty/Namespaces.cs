@@ -1,0 +1,43 @@
+// Stand-in for namespaces that the game imports but uses nothing from (Anti-Cheat Toolkit, drareria.slide, Google Mobile Ads, Soomla Store, TeldeDex, Unity UI); each holds one internal placeholder type, NamespaceAnchor, only so that the namespace exists.
+
+namespace CodeStage.AntiCheat.ObscuredTypes
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace drareria.slide
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace GoogleMobileAds.Api
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace Soomla.Store
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace TeldeDex
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace UnityEngine.UI
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}

@@ -1,0 +1,4 @@
+// Stand-in for NGUI's TweenAlpha: only its enabled flag is used.
+public class TweenAlpha : UITweener
+{
+}
