@@ -51,6 +51,7 @@ public static class Host
     public static void Start(string start)
     {
         PlayerLoop.Reset();
+        UM_GameServiceManager.Reset();
         Common.nowStageData = null;
         Common.InGmaeManager = null;
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -271,6 +272,11 @@ public static class Host
         {
             if (!label.name.EndsWith("BG") && !string.IsNullOrEmpty(label.text))
                 now[PathOf(label.transform)] = label.text;
+        }
+        foreach (UISprite sprite in UnityEngine.Object.FindObjectsOfType<UISprite>())
+        {
+            if (!string.IsNullOrEmpty(sprite.spriteName))
+                now[PathOf(sprite.transform)] = "[" + sprite.spriteName + "]";
         }
 
         foreach (KeyValuePair<string, string> entry in now.OrderBy(e => e.Key))

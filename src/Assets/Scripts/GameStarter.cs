@@ -13,6 +13,12 @@ public class GameStarter : MonoBehaviour
         GameDataBase.GetInstance().LoadData();
         Common.mainUserInfo = new UserInfo();
         Common.mainUserInfo.LoadData();
+
+        PlatformToolsManager.Instance.Initialize();
+        SocialManager.Instance.Initialize();
+        MoveOpenMenuManager.Instance.Initialize();
+        MultiAIManager.Instance.Initialize();
+        UM_GameServiceManager.Instance.Connect();
 #endregion
 
 #region Lobby
