@@ -61,19 +61,31 @@ public static class Host
         startMode = start;
         SceneManager.sceneBuilder = BuildScene;
         output.WriteLine("> start " + start);
-        SceneManager.LoadScene("Boot");
+        SceneManager.LoadScene(start == "ADTest" || start == "AdMobMediationTest" ? start : "Boot");
         PlayerLoop.Frame();
         PrintScreen();
     }
 
     static void BuildScene(string sceneName)
     {
-        if (sceneName == "Boot")
-            BuildBoot();
-        else if (sceneName.StartsWith("Map_"))
-            BuildInGame();
-        else
-            output.WriteLine("scene " + sceneName + " loaded");
+        switch (sceneName)
+        {
+            case "Boot":
+                BuildBoot();
+                break;
+            case "AdMobMediationTest":
+                BuildAdTestScene<AdMobMediationTest>();
+                break;
+            case "ADTest":
+                BuildAdTestScene<ADTest>();
+                break;
+            default:
+                if (sceneName.StartsWith("Map_"))
+                    BuildInGame();
+                else
+                    output.WriteLine("scene " + sceneName + " loaded");
+                break;
+        }
     }
 
     static void BuildBoot()
@@ -88,6 +100,16 @@ public static class Host
         boot.SetActive(true);
     }
 
+    // An ad test scene: its script, an object for each of its fields, the loading panel hidden.
+    static void BuildAdTestScene<T>() where T : MonoBehaviour
+    {
+        GameObject root = new GameObject(typeof(T).Name);
+        root.SetActive(false);
+        Fill(root.AddComponent<T>(), root.transform);
+        root.transform.Find("loadingTopPanel").gameObject.SetActive(false);
+        root.SetActive(true);
+    }
+
     #endregion
 
     #region InGame scene
@@ -95,6 +117,9 @@ public static class Host
     // Child objects that the game looks up by path, with the components it reads from them.
     static readonly string[] inGameLayout =
     {
+        "debugButtonGroups/reloadSpeedValueLabel=UILabel", "debugButtonGroups/bulletSpeedValueLabel=UILabel",
+        "debugButtonGroups/windMinValueLabel=UILabel", "debugButtonGroups/windMaxValueLabel=UILabel",
+        "debugButtonGroups/decWindPowerLabel=UILabel", "debugButtonGroups/attachWindLabel=UILabel",
         "magzineInfoUI=TweenAlpha", "remainScopeTimeGameZoomUI=TweenAlpha", "warringAlertUI=TweenAlpha",
         "startGroup/StageLabel=UILabel", "comboGroups/ComboLabel=UILabel", "goLabel=AudoDelayDeactive",
         "stageSuccessResultGroup/ScoreLabel=UILabel", "stageSuccessResultGroup/PrizeLabel=UILabel",
@@ -105,7 +130,8 @@ public static class Host
         "stageFailResultGroup/ContinueButtonGroups/ContinueButtonUseCash/CashLabel=UILabel",
         "stageFailResultGroup/BulletGroups/ContinueAddBulletLabel=UILabel", "stageFailResultGroup/ContinueDescLabel=UILabel",
         "stageFailResultGroup/Buttons",
-        "rushResultGroup/ScoreLabel=UILabel", "rushResultGroup/BestScore=UILabel", "rushResultGroup/NewRecordMark",
+        "rushResultGroup/ScoreLabel=UILabel", "rushResultGroup/BestScore=UILabel", "rushResultGroup/NewRecordMark=UILabel:NEW RECORD",
+        "readyLabel=AudoDelayDeactive", "readyLabel=UILabel:READY", "goLabel=UILabel:GO",
         "rushResultGroup/PrizeLabel=UILabel", "rushResultGroup/Buttons",
         "levelupGroup/Level/LevelLabel=UILabel",
         "disableWindUseItemButton=UIButton", "disableWindUseItemButton/Value=UILabel", "disableWindUseItemButton/Value/BG=UILabel",
@@ -127,6 +153,22 @@ public static class Host
         envParticle.AddComponent<ParticleSystem>();
 
         InGameManager inGame = root.AddComponent<InGameManager>();
+        foreach (string entry in inGameLayout)
+        {
+            string[] pathType = entry.Split('=', ':');
+            GameObject node = Node(root.transform, pathType[0]);
+            if (pathType.Length > 1)
+                node.AddComponent(FindType(pathType[1]));
+            if (pathType.Length > 2)
+                node.GetComponent<UILabel>().text = pathType[2];
+        }
+        foreach (FieldInfo field in typeof(InGameManager).GetFields())
+        {
+            Transform debugLabel = root.transform.Find("debugButtonGroups/" + field.Name);
+            if (debugLabel != null)
+                field.SetValue(inGame, debugLabel.GetComponent<UILabel>());
+        }
+
         inGame.mainPlayer = BuildPlayer(root, "MainPlayer", new Vector3(0, 1.6f, 0));
         inGame.rivalPlayer = BuildPlayer(root, "RivalPlayer", new Vector3(6, 1.6f, 0));
         inGame.offlineBattlePlayer2 = BuildPlayer(root, "OfflineBattlePlayer2", new Vector3(6, 1.6f, 0));
@@ -135,14 +177,9 @@ public static class Host
         Fill(inGame.singleModeInfoTop, inGame.singleModeInfoTop.transform);
         Fill(inGame.multiTunbaseInfoTop, inGame.multiTunbaseInfoTop.transform, "eventListener");
 
-        foreach (string entry in inGameLayout)
-        {
-            string[] pathType = entry.Split('=');
-            GameObject node = Node(root.transform, pathType[0]);
-            if (pathType.Length > 1)
-                node.AddComponent(FindType(pathType[1]));
-        }
-
+        inGame.readyLabel.SetActive(false);
+        inGame.goLabel.SetActive(false);
+        inGame.debugButtonGroups.SetActive(false);
         root.SetActive(true);
     }
 
@@ -163,10 +200,15 @@ public static class Host
             if (skip.Contains(field.Name) || field.GetValue(component) != null)
                 continue;
 
-            if (field.FieldType == typeof(GameObject))
+            if (field.FieldType == typeof(string))
+                field.SetValue(component, string.Empty);
+            else if (field.FieldType == typeof(GameObject))
                 field.SetValue(component, Node(under, field.Name));
             else if (typeof(Component).IsAssignableFrom(field.FieldType))
-                field.SetValue(component, Node(under, field.Name).AddComponent(field.FieldType));
+            {
+                GameObject node = Node(under, field.Name);
+                field.SetValue(component, node.GetComponent(field.FieldType) ?? node.AddComponent(field.FieldType));
+            }
         }
     }
 
@@ -245,19 +287,23 @@ public static class Host
         PrintScreen();
     }
 
-    // A button's handler by name on the scene's objects, as NGUI's UIButton calls it.
-    static void Press(string handler)
+    // A button's handler by name on the scene's objects, as NGUI's UIButton calls it; "Handler:name" hands it the button named so.
+    static void Press(string handlerButton)
     {
+        string[] parts = handlerButton.Split(':');
         foreach (MonoBehaviour behaviour in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
         {
-            if (behaviour.GetType().GetMethod(handler, BindingFlags.Public | BindingFlags.Instance) != null)
+            if (behaviour.GetType().GetMethod(parts[0], BindingFlags.Public | BindingFlags.Instance) != null)
             {
-                behaviour.gameObject.SendMessage(handler);
+                if (parts.Length > 1)
+                    behaviour.gameObject.SendMessage(parts[0], new GameObject(parts[1]));
+                else
+                    behaviour.gameObject.SendMessage(parts[0]);
                 PlayerLoop.Frame();
                 return;
             }
         }
-        output.WriteLine("no button calls " + handler);
+        output.WriteLine("no button calls " + parts[0]);
     }
 
     #endregion

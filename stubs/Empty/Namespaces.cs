@@ -1,4 +1,4 @@
-// Stand-in for namespaces that the game imports but uses nothing from (Anti-Cheat Toolkit, drareria.slide, Google Mobile Ads, Soomla Store, TeldeDex, Unity UI); each holds one internal placeholder type, NamespaceAnchor, only so that the namespace exists.
+// Stand-in for namespaces that the game imports but uses nothing from (Anti-Cheat Toolkit, drareria.slide, Soomla Store, TeldeDex, Unity UI); each holds one internal placeholder type, NamespaceAnchor, only so that the namespace exists.
 
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
@@ -8,13 +8,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 }
 
 namespace drareria.slide
-{
-    internal static class NamespaceAnchor
-    {
-    }
-}
-
-namespace GoogleMobileAds.Api
 {
     internal static class NamespaceAnchor
     {

@@ -18,12 +18,21 @@ public class GameStarter : MonoBehaviour
         SocialManager.Instance.Initialize();
         MoveOpenMenuManager.Instance.Initialize();
         MultiAIManager.Instance.Initialize();
+        AdMobMediationManager.Instance.Initialize();
         UM_GameServiceManager.Instance.Connect();
 #endregion
 
 #region Lobby
         GameManager.Instance.gamePlayMode = gamePlayMode;
-        Common.nowStageData = GameDataBase.GetInstance().stageDatase[stageIndex];
+        if (gamePlayMode == GamePlayMode.Single_Mode || gamePlayMode == GamePlayMode.Single_Mini)
+        {
+            Common.singleModeData = GameDataBase.GetInstance().singleModeDatase[stageIndex];
+            Common.nowStageData = Common.singleModeData.stageData;
+        }
+        else
+        {
+            Common.nowStageData = GameDataBase.GetInstance().stageDatase[stageIndex];
+        }
         SceneManager.LoadScene(Common.nowStageData.mapSceneName);
 #endregion
     }

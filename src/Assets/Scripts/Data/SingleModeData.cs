@@ -1,4 +1,5 @@
 public class SingleModeData
 {
-	public int		index;
+	public int			index;
+	public StageData	stageData;
 }

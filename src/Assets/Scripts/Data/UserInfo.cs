@@ -51,7 +51,7 @@ public class UserInfo
 		zoomItemCount		= 3;
 		noWindItemCount		= 3;
 
-		isAutoRepair		= false;
+		isAutoRepair		= true;
 		riffleDurability	= new int[dataBase.rifleDatase.Count];
 		for (int i = 0; i < riffleDurability.Length; i++)
 		{

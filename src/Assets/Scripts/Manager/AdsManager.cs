@@ -5,6 +5,7 @@ public class AdsManager : MonoBehaviour
 {
     static AdsManager _instance;
 
+    // In AdMobMediationManager.AdsResult's order.
     public enum AdResult
     {
         Rewarded,
@@ -37,17 +38,21 @@ public class AdsManager : MonoBehaviour
 
     public void Initialize()
     {
+        AdMobMediationManager.Instance.Initialize();
     }
 
     public void ShowAD(Action<AdsManager.AdResult, string> onResult, Action onLoading)
     {
+        AdMobMediationManager.Instance.ShowRewardBasedVideo((adsResult, msg) => onResult((AdResult)adsResult, msg), onLoading);
     }
 
     public void LoadBanner()
     {
+        AdMobMediationManager.Instance.LoadBanner();
     }
 
     public void DestroyBanner()
     {
+        AdMobMediationManager.Instance.DestroyBanner();
     }
 }

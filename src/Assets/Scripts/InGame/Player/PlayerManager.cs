@@ -31,15 +31,23 @@ public class PlayerManager : MonoBehaviour
 
     public void ResetPlayerItem()
     {
+        int remainBulletCount = 0;
         if (null != equipGunController)
+        {
+            remainBulletCount = equipGunController.remainBulletCount;
             Destroy(equipGunController.gameObject);
+        }
 
         RifleData rifleData = GameDataBase.GetInstance().GetRifleData(userInfo.currentRiffleIndex);
         GameObject gunObject = Instantiate(Common.ResourceLoad("Prefabs/Bullet/" + rifleData.prefName, FileType.prefab, true), transform.position, transform.rotation, transform) as GameObject;
 
         equipGunController = gunObject.GetComponent<GunBaseController>();
         equipGunController.player = this;
+        equipGunController.remainBulletCount = remainBulletCount;
         equipGunController.ChangeBullet(userInfo.currentBulletIndex, true);
+
+        if (this == Common.InGmaeManager.mainPlayer)
+            Common.InGmaeManager.RefreshBulletRemainCount();
     }
 
     public void ResetPlayer(int limitBullet)
@@ -120,6 +128,22 @@ public class PlayerManager : MonoBehaviour
         shootLastHitRotation = transform.eulerAngles;
         isZoom = false;
         equipGunController.Fire(Common.InGmaeManager.windVector, Vector3.zero);
+        SpendShot();
+    }
+
+    // A shot wears the rifle and spends a special bullet; the default bullet comes back when they run out.
+    void SpendShot()
+    {
+        if (userInfo.GetEquipRifleData().durability > 0 && userInfo.riffleDurability[userInfo.currentRiffleIndex] > 0)
+            userInfo.riffleDurability[userInfo.currentRiffleIndex]--;
+
+        if (userInfo.currentBulletIndex > 0 && --userInfo.bulletCount[userInfo.currentBulletIndex] <= 0)
+        {
+            userInfo.currentBulletIndex = 0;
+            Common.InGmaeManager.isChangeDefaltBullet = true;
+        }
+        userInfo.SaveData();
+        Common.InGmaeManager.RefreshBulletRemainCount();
     }
 
     void Update()

@@ -18,6 +18,7 @@ public class StageControllerBase : MonoBehaviour
 
     public void Initialize()
     {
+        Common.AttachTargetObject = gameObject;
         stageEndState = StageEndState.NotYet;
         isTimeOut = false;
         isRemainTimeStop = false;
@@ -26,8 +27,18 @@ public class StageControllerBase : MonoBehaviour
         remainTime = stageData.limitTime;
     }
 
+    bool isMoveStop;
+    float moveTime;
+
     public IEnumerator ReadyGame()
     {
+        Common.InGmaeManager.changeWeaponButton.SetActive(true);
+        Common.InGmaeManager.disableWindUseItemButton.SetActive(true);
+        Common.InGmaeManager.zoomUseItemButton.SetActive(true);
+
+        isMoveStop = false;
+        moveTime = 0;
+        ResetTargetBoardMovePosition();
         yield break;
     }
 
@@ -35,6 +46,18 @@ public class StageControllerBase : MonoBehaviour
     {
         while (stageEndState == StageEndState.NotYet)
         {
+            yield return null;
+
+            if (!isMoveStop)
+            {
+                moveTime += Time.deltaTime;
+                foreach (TargetBoardBase target in GetComponentsInChildren<TargetBoardBase>())
+                {
+                    if (target.moveSpeed != 0)
+                        target.transform.localPosition = target.movePivot + target.moveRange * Mathf.Sin(moveTime * target.moveSpeed);
+                }
+            }
+
             if (stageData.limitTime > 0 && !isRemainTimeStop && !isTimeOut)
             {
                 remainTime -= Time.deltaTime;
@@ -44,7 +67,6 @@ public class StageControllerBase : MonoBehaviour
                     isTimeOut = true;
                 }
             }
-            yield return null;
         }
     }
 
@@ -63,9 +85,14 @@ public class StageControllerBase : MonoBehaviour
 
     public void AllStopMoveTarget(bool isStop)
     {
+        isMoveStop = isStop;
     }
 
     public void ResetTargetBoardMovePosition()
     {
+        foreach (TargetBoardBase target in GetComponentsInChildren<TargetBoardBase>())
+        {
+            target.movePivot = target.transform.localPosition - target.moveRange * Mathf.Sin(moveTime * target.moveSpeed);
+        }
     }
 }
