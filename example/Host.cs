@@ -68,6 +68,7 @@ public static class Host
 
     static void BuildScene(string sceneName)
     {
+        output.WriteLine("scene " + sceneName + " loaded");
         switch (sceneName)
         {
             case "Boot":
@@ -82,8 +83,6 @@ public static class Host
             default:
                 if (sceneName.StartsWith("Map_"))
                     BuildInGame();
-                else
-                    output.WriteLine("scene " + sceneName + " loaded");
                 break;
         }
     }
@@ -177,9 +176,9 @@ public static class Host
         Fill(inGame.singleModeInfoTop, inGame.singleModeInfoTop.transform);
         Fill(inGame.multiTunbaseInfoTop, inGame.multiTunbaseInfoTop.transform, "eventListener");
 
-        inGame.readyLabel.SetActive(false);
-        inGame.goLabel.SetActive(false);
-        inGame.debugButtonGroups.SetActive(false);
+        foreach (GameObject hidden in new[] { inGame.readyLabel, inGame.goLabel, inGame.debugButtonGroups, inGame.loadingPanel,
+            inGame.noWindItemEffect, inGame.zoomItemEffect, inGame.confettiEffect, inGame.UnlockNewItem })
+            hidden.SetActive(false);
         root.SetActive(true);
     }
 

@@ -58,6 +58,24 @@ public class SingleModeTests
     }
 
     [Fact]
+    public void AfterTheResultAnInterstitialLeadsToARestartOrTheLobby()
+    {
+        HostRun run = new HostRun("Single_Mini:1", "wait 3");
+        for (int i = 0; i < 5; i++)
+            run.Do("hold", "release", "wait 4");
+        GameManager.Instance.showedInterstitialAdCount = 1;
+
+        run.Do("press OnRestart", "wait 3");
+        Assert.Equal(1, GameManager.Instance.showedInterstitialAdCount);
+        Assert.False(run.InGame.rushResultGroup.activeSelf);
+        Assert.Equal(5, run.InGame.mainPlayer.equipGunController.remainBulletCount);
+
+        run.Do("press OnResultConfirmSingleMode", "wait 1");
+        Assert.Equal(0, GameManager.Instance.showedInterstitialAdCount);
+        Assert.Contains("scene 1_Lobby loaded", run.Text);
+    }
+
+    [Fact]
     public void MovingTargetsMoveAndStopWhileTheBulletFlies()
     {
         HostRun run = new HostRun("Single_Mini:1", "wait 3");

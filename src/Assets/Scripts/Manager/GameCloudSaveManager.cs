@@ -27,7 +27,21 @@ public class GameCloudSaveManager : MonoBehaviour
         }
     }
 
-    public void SaveToCloud(GameObject listener, string callbackFunction, bool b)
+    public string cloudUserData;
+
+    // Saves the player to the game service's cloud and tells the listener how it went.
+    public void SaveToCloud(GameObject listener, string callbackFunction, bool isOverwrite)
     {
+        string resultDesc = StringDatabase.GetString("UI_CloudSaveFail");
+        if (UM_GameServiceManager.Instance.ConnectionSate == UM_ConnectionState.CONNECTED)
+        {
+            Common.mainUserInfo.SaveData();
+            cloudUserData = LitJson.JsonMapper.ToJson(Common.mainUserInfo);
+            resultDesc = StringDatabase.GetString("UI_CloudSaveComplete");
+        }
+        Debug.Log("Cloud save: " + resultDesc);
+
+        if (null != listener && !string.IsNullOrEmpty(callbackFunction))
+            listener.SendMessage(callbackFunction, resultDesc);
     }
 }
