@@ -14,11 +14,7 @@ public class AfterStageTests
         Common.mainUserInfo.expValue = exp;
         run.Do("press OnRestart", "wait 3");
         foreach (string shot in shots)
-        {
-            run.Do("hold");
-            run.AimAt(shot == "10" ? board : board + new Vector3(3, 0, 0));
-            run.Do("release", "wait 4");
-        }
+            run.Shoot(shot == "10" ? board : board + new Vector3(3, 0, 0));
         return run.Do("wait 6");
     }
 

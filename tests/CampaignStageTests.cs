@@ -10,11 +10,7 @@ public class CampaignStageTests
     {
         HostRun run = new HostRun("Single_Stage:0", "wait 3");
         foreach (string shot in shots)
-        {
-            run.Do("hold");
-            run.AimAt(shot == "10" ? board : shot == "9" ? board + new Vector3(0.075f, 0, 0) : board + new Vector3(3, 0, 0));
-            run.Do("release", "wait 4");
-        }
+            run.Shoot(shot == "10" ? board : shot == "9" ? board + new Vector3(0.075f, 0, 0) : board + new Vector3(3, 0, 0));
         return run.Do("wait 6");
     }
 

@@ -36,6 +36,14 @@ public class HostRun
         get { return Common.InGmaeManager; }
     }
 
+    // Raises the scope, aims at the point and fires, then waits for the next turn.
+    public HostRun Shoot(Vector3 at)
+    {
+        Do("hold");
+        AimAt(at);
+        return Do("release", "wait 4");
+    }
+
     // Drags the scope until the main player's muzzle points at the point, as a player would.
     public HostRun AimAt(Vector3 point)
     {

@@ -12,13 +12,6 @@ public class InPlayTests
         return run.Do("press OnRestart", "wait 3");
     }
 
-    static HostRun Shoot(HostRun run, Vector3 at)
-    {
-        run.Do("hold");
-        run.AimAt(at);
-        return run.Do("release", "wait 4");
-    }
-
     [Fact]
     public void TheNoWindItemStopsTheWindForOneShot()
     {
@@ -132,7 +125,7 @@ public class InPlayTests
         int gold = Common.mainUserInfo.gold, cash = Common.mainUserInfo.cash;
 
         Transform box = run.InGame.stageController.GetComponentsInChildren<TargetBoardContatiner>()[1].transform.GetChild(0);
-        Shoot(run, box.position);
+        run.Shoot(box.position);
         Assert.Contains("BonusPopup(Clone)/Icon: [" + sprite + "]", run.Text);
         Assert.Contains("BonusPopup(Clone)/ValueLabel: " + value, run.Text);
         Assert.Equal(sprite == "coin" ? gold + 100 : gold, Common.mainUserInfo.gold);
@@ -143,7 +136,7 @@ public class InPlayTests
     public void AHeadHitShowsTheHeadshotPopupOnTheStage()
     {
         HostRun run = Stage(2).Do("press OnUseNoWindItem");
-        Shoot(run, new Vector3(1, 2.05f, 30));
+        run.Shoot(new Vector3(1, 2.05f, 30));
 
         Assert.Contains("HeadShotPopup(Clone)/Label: HEADSHOT", run.Text);
         Assert.Contains("stageInfoTop/scoreLabel: 10", run.Text);
@@ -156,11 +149,11 @@ public class InPlayTests
         HostRun run = Stage(3);
         Transform stage = run.InGame.stageController.transform;
 
-        Shoot(run, new Vector3(-1.5f, 1.6f, 20));
+        run.Shoot(new Vector3(-1.5f, 1.6f, 20));
         Assert.Contains("stageInfoTop/scoreLabel: 5", run.Text);
         Assert.Null(stage.Find("Bottle"));
 
-        Shoot(run, new Vector3(0, 1.6f, 20));
+        run.Shoot(new Vector3(0, 1.6f, 20));
         Assert.Contains("stageInfoTop/scoreLabel: 16", run.Text);
 
         run.Do("hold");
@@ -170,9 +163,9 @@ public class InPlayTests
         run.Do("wait 3");
         Assert.True(stage.Find("Plate").gameObject.activeSelf);
 
-        Shoot(run, new Vector3(-1, 2.6f, 20));
+        run.Shoot(new Vector3(-1, 2.6f, 20));
         Assert.False(stage.Find("PlateGroup/Plate (1)").gameObject.activeSelf);
-        Shoot(run, new Vector3(1, 2.6f, 20));
+        run.Shoot(new Vector3(1, 2.6f, 20));
         Assert.True(stage.Find("PlateGroup/Plate (1)").gameObject.activeSelf);
         Assert.True(stage.Find("PlateGroup/Plate (2)").gameObject.activeSelf);
     }

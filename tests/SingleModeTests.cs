@@ -5,20 +5,13 @@ public class SingleModeTests
 {
     static readonly Vector3 board = new Vector3(0, 1.6f, 20);
 
-    static HostRun Shoot(HostRun run, Vector3 at)
-    {
-        run.Do("hold");
-        run.AimAt(at);
-        return run.Do("release", "wait 4");
-    }
-
     [Fact]
     public void RushScoresUntilTimeOutThenShowsTheRecordAndPaysTenGoldAPoint()
     {
         HostRun run = new HostRun("Single_Mode:0", "wait 3");
         int goldBefore = Common.mainUserInfo.gold;
-        Shoot(run, board);
-        Shoot(run, board);
+        run.Shoot(board);
+        run.Shoot(board);
         Assert.Contains("singleModeInfoTop/scoreLabel: 20", run.Text);
 
         run.Do("wait 60");
@@ -36,7 +29,7 @@ public class SingleModeTests
     {
         HostRun run = new HostRun("Single_Mode:0", "wait 3");
         Common.mainUserInfo.singleModeBestScore[0] = 100;
-        Shoot(run, board).Do("wait 60");
+        run.Shoot(board).Do("wait 60");
 
         Assert.Contains("rushResultGroup/BestScore: 100", run.Text);
         Assert.False(run.InGame.rushResultGroup.transform.Find("NewRecordMark").gameObject.activeSelf);
