@@ -57,6 +57,7 @@ public static class Host
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         UnityEngine.Random.InitState(seed);
         screen.Clear();
+        Room.output = output;
 
         startMode = start;
         SceneManager.sceneBuilder = BuildScene;
@@ -94,7 +95,9 @@ public static class Host
         boot.SetActive(false);
         GameStarter starter = boot.AddComponent<GameStarter>();
         starter.gamePlayMode = (GamePlayMode)Enum.Parse(typeof(GamePlayMode), parts[0]);
-        if (parts.Length > 1)
+        if (parts.Length > 1 && parts[0].StartsWith("Multi_"))
+            starter.isMultiAI = parts[1] == "ai";
+        else if (parts.Length > 1)
             starter.stageIndex = int.Parse(parts[1]);
         boot.SetActive(true);
     }
@@ -141,6 +144,9 @@ public static class Host
         "playerTurnGroup=UILabel", "playerTurnGroup/TurnLabel=UILabel", "playerTurnGroup/BG=UISprite",
         "bulletRemainCountGroup/BulletRemainCountLabel=UILabel", "bulletRemainCountGroup/BulletSprite=UISprite",
         "bulletRemainCountGroup/BulletNameLabel=UILabel",
+        "multiTunbaseInfoTop/MyInfo=MultiTurnBasePlayerInfo", "multiTunbaseInfoTop/RivalInfo=MultiTurnBasePlayerInfo",
+        "multiTurnTimeOut=UILabel:TIME OUT",
+        "multiResultContainer=MultiResultController", "multiResultContainer/rematchButton=UIButton",
     };
 
     static void BuildInGame()
@@ -175,9 +181,17 @@ public static class Host
         Fill(inGame.stageInfoTop, inGame.stageInfoTop.transform);
         Fill(inGame.singleModeInfoTop, inGame.singleModeInfoTop.transform);
         Fill(inGame.multiTunbaseInfoTop, inGame.multiTunbaseInfoTop.transform, "eventListener");
+        inGame.multiTunbaseInfoTop.playerInfos = inGame.multiTunbaseInfoTop.GetComponentsInChildren<MultiTurnBasePlayerInfo>(true);
+        foreach (MultiTurnBasePlayerInfo playerInfo in inGame.multiTunbaseInfoTop.playerInfos)
+            Fill(playerInfo, playerInfo.transform);
+        MultiResultController multiResult = inGame.multiResultContainer.GetComponent<MultiResultController>();
+        Fill(multiResult, multiResult.transform);
+        inGame.player_WinEffectObject = Enumerable.Range(0, 3).Select(i => Node(root.transform, "player_WinEffectObject/" + i)).ToArray();
 
         foreach (GameObject hidden in new[] { inGame.readyLabel, inGame.goLabel, inGame.debugButtonGroups, inGame.loadingPanel,
-            inGame.noWindItemEffect, inGame.zoomItemEffect, inGame.confettiEffect, inGame.UnlockNewItem })
+            inGame.noWindItemEffect, inGame.zoomItemEffect, inGame.confettiEffect, inGame.UnlockNewItem,
+            inGame.multiResultContainer, multiResult.CloseButton, multiResult.rematchButton, inGame.setWinnerGroup,
+            inGame.multiTurnTimeOut })
             hidden.SetActive(false);
         root.SetActive(true);
     }
@@ -267,6 +281,14 @@ public static class Host
             case "pause":
             case "resume":
                 PlayerLoop.ApplicationPause(action == "pause");
+                PlayerLoop.Frame();
+                break;
+            case "recv":
+                Room.Receive(args[0]);
+                PlayerLoop.Frame();
+                break;
+            case "leave":
+                Room.RivalLeave();
                 PlayerLoop.Frame();
                 break;
             case "popup":

@@ -346,6 +346,7 @@ public class SocialManager : MonoBehaviour
                 UM_GameServiceManager.Instance.SubmitScore("SingleMode", Common.mainUserInfo.GetTotalSingleModeScore());
                 break;
 
+            case GamePlayMode.Multi_1:
             case GamePlayMode.Multi_1v1:
             case GamePlayMode.Multi_1v3:
             case GamePlayMode.Multi_2v2:

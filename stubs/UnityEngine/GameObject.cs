@@ -145,7 +145,7 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>(bool includeInactive)
         {
-            T[] found = GetComponentsInChildren<T>(includeInactive);
+            T[] found = GetComponentsInChildren<T>(includeInactive || !activeInHierarchy);
             return found.Length > 0 ? found[0] : default(T);
         }
 

@@ -8,6 +8,7 @@ public class GameDataBase
 
 	public List<StageData>			stageDatase			= new List<StageData>();
 	public List<SingleModeData>		singleModeDatase	= new List<SingleModeData>();
+	public List<StageData>			multiStageDatase	= new List<StageData>();
 	public List<RifleData>			rifleDatase			= new List<RifleData>();
 	public List<BulletData>			bulletDatase		= new List<BulletData>();
 	public List<ArmData>			armDatase			= new List<ArmData>();
@@ -38,6 +39,7 @@ public class GameDataBase
 
 		stageDatase				= data.stageDatase;
 		singleModeDatase		= data.singleModeDatase;
+		multiStageDatase		= data.multiStageDatase;
 		rifleDatase				= data.rifleDatase;
 		bulletDatase			= data.bulletDatase;
 		armDatase				= data.armDatase;

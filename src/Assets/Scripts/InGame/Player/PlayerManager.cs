@@ -84,6 +84,7 @@ public class PlayerManager : MonoBehaviour
         isZoom = true;
         playerCamera.fieldOfView = zoomFieldOfView;
         Common.InGmaeManager.remainScopeTimeGameZoomUI.gameObject.SetActive(true);
+        Common.InGmaeManager.SendEquipWeapon();
 
         if (Common.InGmaeManager.tutorial_1_EquipRifle_Desc.activeSelf)
         {
@@ -97,12 +98,16 @@ public class PlayerManager : MonoBehaviour
         remainZoomTime = zoomTime;
         Common.InGmaeManager.remainScopeTimeGameZoomUI.gameObject.SetActive(false);
         SetWaitPosition();
+        Common.InGmaeManager.SendEquipWeaponCancel();
     }
 #endregion
 
 #region Control
     public void OnContiShoot(bool state)
     {
+        if (!isPlayerControl && this == Common.InGmaeManager.mainPlayer && GameManager.Instance.gamePlayMode == GamePlayMode.OfflineBattle)
+            Common.InGmaeManager.offlineBattlePlayer2.OnContiShoot(state);
+
         if (!isPlayerControl)
             return;
 
@@ -128,7 +133,8 @@ public class PlayerManager : MonoBehaviour
         shootLastHitRotation = transform.eulerAngles;
         isZoom = false;
         equipGunController.Fire(Common.InGmaeManager.windVector, Vector3.zero);
-        SpendShot();
+        if (userInfo == Common.mainUserInfo)
+            SpendShot();
     }
 
     // A shot wears the rifle and spends a special bullet; the default bullet comes back when they run out.
@@ -148,6 +154,9 @@ public class PlayerManager : MonoBehaviour
 
     void Update()
     {
+        if (isPlayerControl && MultiAIManager.Instance.isMultiAIStart && this == Common.InGmaeManager.rivalPlayer)
+            StartCoroutine(AIShoot());
+
         if (!isZoom)
             return;
 
@@ -159,6 +168,7 @@ public class PlayerManager : MonoBehaviour
             {
                 isTouchDragStart = true;
                 transform.Rotate(-dragY * aimSpeed, dragX * aimSpeed, 0);
+                Common.InGmaeManager.SendMoveAim(transform.eulerAngles);
 
                 if (Common.InGmaeManager.tutorial_2_Aim_Desc.activeSelf)
                 {
@@ -177,21 +187,36 @@ public class PlayerManager : MonoBehaviour
 #endregion
 
 #region Network
+    // The rival's scope, aim and shot, replayed from its packets or played by the AI.
     public IEnumerator ForceEquipWeaponDirection()
     {
+        playerCamera.fieldOfView = zoomFieldOfView;
         yield break;
     }
 
     public void ForceEquipWeaponCancelDirection()
     {
+        SetWaitPosition();
     }
 
     public void ForcePlayerRotation(Vector3 rot)
     {
+        transform.eulerAngles = rot;
     }
 
     public void ForceShoot(Vector3 rot, Vector3 hitPosition)
     {
+        ForcePlayerRotation(rot);
+        shootLastHitRotation = rot;
+        equipGunController.Fire(Common.InGmaeManager.windVector, hitPosition);
+    }
+
+    IEnumerator AIShoot()
+    {
+        isPlayerControl = false;
+        StartCoroutine(ForceEquipWeaponDirection());
+        yield return new WaitForSeconds(2f);
+        ForceShoot(Vector3.zero, MultiAIManager.Instance.GetAiTargetPosition());
     }
 #endregion
 }
