@@ -32,11 +32,6 @@ namespace UnityEngine
             set { gameObjectValue.tag = value; }
         }
 
-        public bool CompareTag(string tag)
-        {
-            return gameObjectValue.tag == tag;
-        }
-
         public T GetComponent<T>()
         {
             return gameObjectValue.GetComponent<T>();

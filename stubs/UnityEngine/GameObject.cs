@@ -83,11 +83,6 @@ namespace UnityEngine
                 PlayerLoop.PruneRoutines();
         }
 
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
-        }
-
         #endregion
 
         #region Components

@@ -122,14 +122,5 @@ namespace UnityEngine
             return layer;
         }
 
-        public static string LayerToName(int layer)
-        {
-            foreach (KeyValuePair<string, int> pair in layers)
-            {
-                if (pair.Value == layer)
-                    return pair.Key;
-            }
-            return string.Empty;
-        }
     }
 }

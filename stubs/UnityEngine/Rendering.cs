@@ -17,11 +17,6 @@ namespace UnityEngine
             colors[name] = value;
         }
 
-        public Color GetColor(string name)
-        {
-            return colors.TryGetValue(name, out Color c) ? c : new Color(0f, 0f, 0f, 0f);
-        }
-
         internal Material Copy()
         {
             Material m = new Material();

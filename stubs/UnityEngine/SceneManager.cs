@@ -21,22 +21,9 @@ namespace UnityEngine.SceneManagement
         Additive
     }
 
-    public struct Scene
-    {
-        public string name;
-    }
-
     public static class SceneManager
     {
         public static Action<string> sceneBuilder;
-        public static string activeSceneName;
-
-        public static Scene GetActiveScene()
-        {
-            Scene scene = new Scene();
-            scene.name = activeSceneName;
-            return scene;
-        }
 
         public static void LoadScene(string sceneName)
         {
@@ -64,7 +51,6 @@ namespace UnityEngine.SceneManagement
                 if (!go.destroyed && ReferenceEquals(go.transform.parentTransform, null) && !go.keepOnLoad)
                     PlayerLoop.DestroyNow(go);
             }
-            activeSceneName = sceneName;
             if (sceneBuilder != null)
                 sceneBuilder(sceneName);
         }

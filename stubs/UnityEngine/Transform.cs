@@ -58,11 +58,6 @@ namespace UnityEngine
                 PlayerLoop.PruneRoutines();
         }
 
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
         public Transform GetChild(int index)
         {
             return children[index];
@@ -118,12 +113,6 @@ namespace UnityEngine
         public Vector3 lossyScale
         {
             get { return ReferenceEquals(parentTransform, null) ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
         }
 
         public Vector3 eulerAngles

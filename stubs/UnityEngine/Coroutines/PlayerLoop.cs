@@ -175,13 +175,6 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        public static void Run(float seconds)
-        {
-            int frames = (int)Math.Ceiling(seconds / (double)frameTime - 0.001);
-            for (int i = 0; i < frames; i++)
-                Frame();
-        }
-
         public static void Reset()
         {
             foreach (GameObject go in objects.ToArray())
@@ -198,12 +191,11 @@ namespace UnityEngine
             exceptions.Clear();
             time = 0;
             Time.Reset();
-            Input.Reset();
+            Input.EndFrame();
             PlayerPrefs.DeleteAll();
             Resources.ClearCache();
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Application.lastOpenedURL = null;
-            SceneManager.activeSceneName = null;
         }
 
         public static void ApplicationPause(bool paused)
