@@ -17,6 +17,7 @@ public static class Host
 
     static string startMode;
     static Dictionary<string, string> screen = new Dictionary<string, string>();
+    static int printedExceptions;
 
     public static int Main(string[] args)
     {
@@ -54,9 +55,9 @@ public static class Host
         UM_GameServiceManager.Reset();
         Common.nowStageData = null;
         Common.InGmaeManager = null;
-        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         UnityEngine.Random.InitState(seed);
         screen.Clear();
+        printedExceptions = 0;
         Room.output = output;
 
         startMode = start;
@@ -119,9 +120,6 @@ public static class Host
     // Child objects that the game looks up by path, with the components it reads from them.
     static readonly string[] inGameLayout =
     {
-        "debugButtonGroups/reloadSpeedValueLabel=UILabel", "debugButtonGroups/bulletSpeedValueLabel=UILabel",
-        "debugButtonGroups/windMinValueLabel=UILabel", "debugButtonGroups/windMaxValueLabel=UILabel",
-        "debugButtonGroups/decWindPowerLabel=UILabel", "debugButtonGroups/attachWindLabel=UILabel",
         "magzineInfoUI=TweenAlpha", "remainScopeTimeGameZoomUI=TweenAlpha", "warringAlertUI=TweenAlpha",
         "startGroup/StageLabel=UILabel", "comboGroups/ComboLabel=UILabel", "goLabel=AudoDelayDeactive",
         "stageSuccessResultGroup/ScoreLabel=UILabel", "stageSuccessResultGroup/PrizeLabel=UILabel",
@@ -167,12 +165,6 @@ public static class Host
             if (pathType.Length > 2)
                 node.GetComponent<UILabel>().text = pathType[2];
         }
-        foreach (FieldInfo field in typeof(InGameManager).GetFields())
-        {
-            Transform debugLabel = root.transform.Find("debugButtonGroups/" + field.Name);
-            if (debugLabel != null)
-                field.SetValue(inGame, debugLabel.GetComponent<UILabel>());
-        }
 
         inGame.mainPlayer = BuildPlayer(root, "MainPlayer", new Vector3(0, 1.6f, 0));
         inGame.rivalPlayer = BuildPlayer(root, "RivalPlayer", new Vector3(6, 1.6f, 0));
@@ -187,6 +179,9 @@ public static class Host
         MultiResultController multiResult = inGame.multiResultContainer.GetComponent<MultiResultController>();
         Fill(multiResult, multiResult.transform);
         inGame.player_WinEffectObject = Enumerable.Range(0, 3).Select(i => Node(root.transform, "player_WinEffectObject/" + i)).ToArray();
+        foreach (UILabel debugLabel in new[] { inGame.reloadSpeedValueLabel, inGame.bulletSpeedValueLabel, inGame.windMinValueLabel,
+            inGame.windMaxValueLabel, inGame.decWindPowerLabel, inGame.attachWindLabel })
+            debugLabel.transform.SetParent(inGame.debugButtonGroups.transform, false);
 
         foreach (GameObject hidden in new[] { inGame.readyLabel, inGame.goLabel, inGame.debugButtonGroups, inGame.loadingPanel,
             inGame.noWindItemEffect, inGame.zoomItemEffect, inGame.confettiEffect, inGame.UnlockNewItem,
@@ -255,7 +250,8 @@ public static class Host
         switch (action)
         {
             case "wait":
-                for (int frame = 0; frame < Mathf.CeilToInt(float.Parse(args[0], CultureInfo.InvariantCulture) / PlayerLoop.frameTime); frame++)
+                int frames = Mathf.CeilToInt(float.Parse(args[0], CultureInfo.InvariantCulture) / PlayerLoop.frameTime);
+                for (int frame = 0; frame < frames; frame++)
                 {
                     PlayerLoop.Frame();
                     PrintScreen(true);
@@ -356,9 +352,8 @@ public static class Host
         }
         screen = now;
 
-        foreach (Exception exception in PlayerLoop.exceptions)
-            output.WriteLine("  exception: " + exception.GetType().Name + ": " + exception.Message);
-        PlayerLoop.exceptions.Clear();
+        for (; printedExceptions < PlayerLoop.exceptions.Count; printedExceptions++)
+            output.WriteLine("  exception: " + PlayerLoop.exceptions[printedExceptions].GetType().Name + ": " + PlayerLoop.exceptions[printedExceptions].Message);
     }
 
     static string PathOf(Transform transform)
