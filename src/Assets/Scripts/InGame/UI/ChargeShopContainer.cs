@@ -10,11 +10,7 @@ public class ChargeShopContainer : MonoBehaviour
 
     public void OnClose()
     {
-        gameObject.SetActive(false);
-        Destroy(gameObject);
-
-        if (null != closeListener && !string.IsNullOrEmpty(closeFunction))
-            closeListener.SendMessage(closeFunction);
+        UIHelper.ClosePopup(gameObject, closeListener, closeFunction);
     }
 
     public void SetShopData(ShopData.ChargeType chargeType, GameObject listener, string function, bool isOpenTab)

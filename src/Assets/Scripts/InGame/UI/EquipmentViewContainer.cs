@@ -19,11 +19,7 @@ public class EquipmentViewContainer : MonoBehaviour
 
     public void OnClose()
     {
-        gameObject.SetActive(false);
-        Destroy(gameObject);
-
-        if (null != closeEventListener && !string.IsNullOrEmpty(closeEventListenerFuntion))
-            closeEventListener.SendMessage(closeEventListenerFuntion);
+        UIHelper.ClosePopup(gameObject, closeEventListener, closeEventListenerFuntion);
     }
 
     public void OnCloseAbilityInfoPopup()

@@ -54,10 +54,6 @@ public class PopupDialogController : MonoBehaviour
 
     void Close(string function)
     {
-        gameObject.SetActive(false);
-        Destroy(gameObject);
-
-        if (null != listener && !string.IsNullOrEmpty(function))
-            listener.SendMessage(function);
+        UIHelper.ClosePopup(gameObject, listener, function);
     }
 }
