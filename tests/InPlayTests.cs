@@ -133,9 +133,12 @@ public class InPlayTests
     }
 
     [Fact]
-    public void AHeadHitShowsTheHeadshotPopupOnTheStage()
+    public void AHeadHitAfterAContinueShowsTheHeadshotPopupOnTheNewStage()
     {
-        HostRun run = Stage(2).Do("press OnUseNoWindItem");
+        HostRun run = Stage(2);
+        for (int i = 0; i < 5; i++)
+            run.Shoot(new Vector3(-5, 1, 30));
+        run.Do("wait 4", "press OnStageContinueUseCash", "popup ok", "wait 1", "press OnUseNoWindItem");
         run.Shoot(new Vector3(1, 2.05f, 30));
 
         Assert.Contains("HeadShotPopup(Clone)/Label: HEADSHOT", run.Text);

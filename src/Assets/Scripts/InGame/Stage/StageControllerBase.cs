@@ -16,9 +16,13 @@ public class StageControllerBase : MonoBehaviour
     public float remainTime;
     public float waringRemainTime = 10f;
 
-    public void Initialize()
+    void Awake()
     {
         Common.AttachTargetObject = gameObject;
+    }
+
+    public void Initialize()
+    {
         stageEndState = StageEndState.NotYet;
         isTimeOut = false;
         isRemainTimeStop = false;
