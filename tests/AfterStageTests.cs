@@ -58,9 +58,9 @@ public class AfterStageTests
     }
 
     [Fact]
-    public void PastStageFiveTheReviewPopupOpensTheMarketOnce()
+    public void ClearingTheFifthStageShowsTheReviewPopupThatOpensTheMarketOnce()
     {
-        HostRun run = Play(0, 5, 1, 0, five);
+        HostRun run = Play(4, 4, 10, 0, five);
         Assert.Contains("PopupDialog(Clone)/Title: Enjoying the game?", run.Text);
 
         run.Do("popup ok");

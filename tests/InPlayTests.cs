@@ -177,11 +177,11 @@ public class InPlayTests
     public void TheDebugPanelTunesAndShowsTheShotValues()
     {
         HostRun run = Stage(0);
-        run.Do("press OnDebugButton", "press OnWindMax:+", "press OnReloadSpeedZoom:+", "press OnAttachWind:-");
+        run.Do("press OnDebugButton", "press OnWindMax:+", "press OnReloadSpeedZoom:+", "press OnAttachWind:-", "press OnAttachWind:+");
 
         Assert.Contains("debugButtonGroups/windMaxValueLabel: 0.1", run.Text);
         Assert.Contains("debugButtonGroups/reloadSpeedValueLabel: 5%", run.Text);
-        Assert.Contains("debugButtonGroups/attachWindLabel: 0.999", run.Text);
+        Assert.Contains("debugButtonGroups/attachWindLabel: 0.009", run.Text);
         Assert.Equal(0.1f, run.InGame.windMaxValue, 3);
     }
 

@@ -16,7 +16,7 @@ public static class Common
 
 	#region Game Values
 	public static float		flyAdjustValue			= 1f;
-	public static float		windPowerAdjustValue	= 1f;
+	public static float		windPowerAdjustValue	= 0.01f;
 
 	// percent chance of a bonus target per turn, then of it being a cash box
 	public static float		apearBonusTargetPer		= 30f;
