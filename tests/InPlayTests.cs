@@ -15,7 +15,7 @@ public class InPlayTests
     [Fact]
     public void TheNoWindItemStopsTheWindForOneShot()
     {
-        HostRun run = Stage(1);
+        HostRun run = new HostRun("Single_Stage:1", "wait 3");
         Assert.NotEqual(Vector3.zero, run.InGame.windVector);
 
         run.Do("press OnUseNoWindItem");

@@ -41,6 +41,9 @@ public class GameStarter : MonoBehaviour
         else
         {
             Common.nowStageData = GameDataBase.GetInstance().stageDatase[stageIndex];
+            // the lobby offers only stages that the player has reached
+            if (Common.mainUserInfo.currentStageIndex < stageIndex)
+                Common.mainUserInfo.currentStageIndex = stageIndex;
         }
         SceneManager.LoadScene(Common.nowStageData.mapSceneName);
 #endregion
