@@ -117,6 +117,8 @@ public class BattleTests
         Assert.Equal(1100, Common.mainUserInfo.gold);
         Assert.False(run.InGame.multiResultContainer.GetComponent<MultiResultController>().rematchButton.GetComponent<UIButton>().isEnabled);
 
+        run.Do("wait 25");
+        Assert.DoesNotContain("TurnTimeOut", run.Text);
         run.Do("press OnResultConfirm");
         Assert.Contains("room: left", run.Text);
     }

@@ -1670,6 +1670,7 @@ public class InGameManager : MonoBehaviour
             case InGameFlowState.Network_End:
                 {
                     isGamePlaying = false;
+                    multiTunbaseInfoTop.PauseTimmer();
                     SetTimeTickSound(false);
                     SetHeartHeatSound(false);
 
