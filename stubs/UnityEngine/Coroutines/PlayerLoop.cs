@@ -288,15 +288,18 @@ namespace UnityEngine
 
         #region Awake and destroy
 
+        // Awake once, then OnEnable each time the component becomes active.
         internal static void AwakeComponent(Component c)
         {
-            if (c.awoken)
-                return;
+            bool awoken = c.awoken;
             c.awoken = true;
-            if (c is MonoBehaviour)
+            if (c is MonoBehaviour b)
             {
-                MethodInfo m = FindMessage(c.GetType(), "Awake", 0);
+                MethodInfo m = awoken ? null : FindMessage(c.GetType(), "Awake", 0);
                 if (m != null)
+                    Invoke(c, m, null);
+                m = FindMessage(c.GetType(), "OnEnable", 0);
+                if (m != null && b.enabled && b.gameObject.activeInHierarchy)
                     Invoke(c, m, null);
             }
         }

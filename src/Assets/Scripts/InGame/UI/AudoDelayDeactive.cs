@@ -5,7 +5,7 @@ public class AudoDelayDeactive : MonoBehaviour
 {
     public float delayTime = 1.5f;
 
-    void Start()
+    void OnEnable()
     {
         Reset();
     }
