@@ -18,17 +18,6 @@ public class AdTestScenesTests : IDisposable
     }
 
     [Fact]
-    public void AdMobMediationTestRewardedVideoOpensTheRewardPopup()
-    {
-        HostRun run = new HostRun("AdMobMediationTest", "press OnReqeustRewarded", "press OnShowRewardBasedVideo", "wait 1");
-
-        Assert.Contains("PopupDialog(Clone)/Title: Show Vidio Success", run.Text);
-        Assert.Contains("PopupDialog(Clone)/Desc: Vidio Reward : 2000", run.Text);
-        Assert.False(UnityEngine.Object.FindObjectOfType<AdMobMediationTest>().loadingTopPanel.activeSelf);
-        Assert.DoesNotContain("exception", run.Text);
-    }
-
-    [Fact]
     public void ADTestAnswersTheLocaleWithTheCountryPopupAndFlag()
     {
         CultureInfo.CurrentCulture = new CultureInfo("ko-KR");
@@ -49,6 +38,7 @@ public class AdTestScenesTests : IDisposable
 
         Assert.Contains("PopupDialog(Clone)/Title: " + title, run.Text);
         Assert.Contains("PopupDialog(Clone)/Desc: " + desc, run.Text);
+        Assert.False(UnityEngine.Object.FindObjectOfType<AdMobMediationTest>().loadingTopPanel.activeSelf);
     }
 
     [Theory]

@@ -163,7 +163,7 @@ public class BattleTests
     public void TwoPlayersOnOneDeviceTakeTurnsToTheResult()
     {
         HostRun run = new HostRun("OfflineBattle");
-        while (!run.InGame.multiResultContainer.activeSelf)
+        for (int turn = 0; turn < 20 && !run.InGame.multiResultContainer.activeSelf; turn++)
         {
             WaitFor(run, () => run.InGame.mainPlayer.isPlayerControl || run.InGame.offlineBattlePlayer2.isPlayerControl || run.InGame.multiResultContainer.activeSelf);
             run.Do("hold", "release", "wait 4");

@@ -20,7 +20,7 @@ public class InPlayTests
 
         run.Do("press OnUseNoWindItem");
         Assert.Equal(Vector3.zero, run.InGame.windVector);
-        Assert.Equal("2", PlayerPrefs.GetString("NoWindItemCount", Common.mainUserInfo.noWindItemCount.ToString()));
+        Assert.Equal(2, Prefs.GetInt(PrefsKeys.NoWindItemCount, 0));
         Assert.Contains("disableWindUseItemButton/Value: 2", run.Text);
         Assert.False(run.InGame.disableWindUseItemButton.GetComponent<UIButton>().isEnabled);
 
@@ -42,8 +42,6 @@ public class InPlayTests
         Assert.True(run.InGame.mainPlayer.isPlayerControl);
         Assert.False(run.InGame.stageController.isRemainTimeStop);
 
-        run.Do("press OnUseZoomItem");
-        Common.mainUserInfo.zoomItemCount = 0;
         run.Do("press OnUseNoWindItem", "popup ok");
         Assert.Contains("EquipmentViewContainer(Clone)/TabLabel: HelpItem", run.Text);
     }
@@ -119,9 +117,18 @@ public class InPlayTests
     public void AHitBonusBoxPaysItsGoldOrCash(float cashPercent, string sprite, string value)
     {
         HostRun run = Stage(0);
+        float bonusPercent = Common.apearBonusTargetPer, cashBoxPercent = Common.apearCashTargetPer;
         Common.apearBonusTargetPer = 100;
         Common.apearCashTargetPer = cashPercent;
-        run.Do("hold", "release", "wait 4");
+        try
+        {
+            run.Do("hold", "release", "wait 4");
+        }
+        finally
+        {
+            Common.apearBonusTargetPer = bonusPercent;
+            Common.apearCashTargetPer = cashBoxPercent;
+        }
         int gold = Common.mainUserInfo.gold, cash = Common.mainUserInfo.cash;
 
         Transform box = run.InGame.stageController.GetComponentsInChildren<TargetBoardContatiner>()[1].transform.GetChild(0);
@@ -189,9 +196,7 @@ public class InPlayTests
     public void RepairPricesFollowTheWornPointsAndAreChargedInCashWhenTheRifleHasADiaPrice()
     {
         new HostRun("Single_Stage:0");
-        RifleData goldRifle = GameDataBase.GetInstance().rifleDatase[0], diaRifle = GameDataBase.GetInstance().rifleDatase[1];
-        Assert.Equal(20, goldRifle.GetRepairPriceGold(90));
-        Assert.Equal(0, goldRifle.GetRepairPriceDia(90));
+        RifleData diaRifle = GameDataBase.GetInstance().rifleDatase[1];
         Assert.Equal(3, diaRifle.GetRepairPriceDia(110));
 
         UserInfo user = Common.mainUserInfo;

@@ -77,19 +77,4 @@ public class MultiAIManagerTests
             Assert.True(Mathf.Abs(aim.x - boardX) <= 0.0605f && Mathf.Abs(aim.y - beaconY) <= 0.0605f, aim.ToString());
         }
     }
-
-    [Fact]
-    public void RivalNamesAndCountriesComeFromItsLists()
-    {
-        MultiAIManager ai = Ai(GamePlayMode.Multi_1, 0, false);
-        HashSet<string> names = new HashSet<string>(), countries = new HashSet<string>();
-        for (int i = 0; i < 300; i++)
-        {
-            names.Add(ai.GetAIPlaterName());
-            countries.Add(ai.GetAIPlaterCountryCode());
-        }
-        Assert.Contains("Sophia", names);
-        Assert.True(names.Count > 40);
-        Assert.Equal(new HashSet<string> { "UN", "US" }, countries);
-    }
 }

@@ -56,7 +56,7 @@ public class SingleModeTests
         HostRun run = new HostRun("Single_Mini:1", "wait 3");
         for (int i = 0; i < 5; i++)
             run.Do("hold", "release", "wait 4");
-        GameManager.Instance.showedInterstitialAdCount = 1;
+        GameManager.Instance.showedInterstitialAdCount = 5;
 
         run.Do("press OnRestart", "wait 3");
         Assert.Equal(1, GameManager.Instance.showedInterstitialAdCount);
