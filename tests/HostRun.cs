@@ -49,8 +49,8 @@ public class HostRun
     {
         PlayerManager player = InGame.mainPlayer;
         Vector3 local = Quaternion.Inverse(player.transform.rotation) * (point - player.equipGunController.muzzle.position);
-        float yaw = Mathf.Atan2(local.x, local.z) * Mathf.Rad2Deg;
-        float pitch = -Mathf.Atan2(local.y, new Vector3(local.x, 0, local.z).magnitude) * Mathf.Rad2Deg;
+        float yaw = System.MathF.Atan2(local.x, local.z) * Mathf.Rad2Deg;
+        float pitch = -System.MathF.Atan2(local.y, new Vector3(local.x, 0, local.z).magnitude) * Mathf.Rad2Deg;
         Host.Do("aim", (yaw / player.aimSpeed).ToString("R", System.Globalization.CultureInfo.InvariantCulture), (-pitch / player.aimSpeed).ToString("R", System.Globalization.CultureInfo.InvariantCulture));
         return this;
     }

@@ -131,7 +131,7 @@ public class InPlayTests
         }
         int gold = Common.mainUserInfo.gold, cash = Common.mainUserInfo.cash;
 
-        Transform box = run.InGame.stageController.GetComponentsInChildren<TargetBoardContatiner>()[1].transform.GetChild(0);
+        Transform box = run.InGame.stageController.GetComponentsInChildren<TargetBoardContatiner>()[1].transform.Find(value.Substring(2));
         run.Shoot(box.position);
         Assert.Contains("BonusPopup(Clone)/Icon: [" + sprite + "]", run.Text);
         Assert.Contains("BonusPopup(Clone)/ValueLabel: " + value, run.Text);

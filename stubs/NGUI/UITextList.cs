@@ -1,18 +1,6 @@
-// Stand-in for NGUI's UITextList: keeps the added lines.
+// Stand-in for NGUI's UITextList: a text list that InGameManager holds as its debug view.
 using UnityEngine;
-using System.Collections.Generic;
 
 public class UITextList : MonoBehaviour
 {
-    public List<string> lines = new List<string>();
-
-    public void Add(string text)
-    {
-        lines.Add(text);
-    }
-
-    public void Clear()
-    {
-        lines.Clear();
-    }
 }

@@ -2,6 +2,5 @@
 public enum UM_ConnectionState
 {
     CONNECTED,
-    DISCONNECTED,
-    CONNECTING
+    DISCONNECTED
 }

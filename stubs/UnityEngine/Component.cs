@@ -26,30 +26,14 @@ namespace UnityEngine
             set { gameObjectValue.name = value; }
         }
 
-        public string tag
-        {
-            get { return gameObjectValue.tag; }
-            set { gameObjectValue.tag = value; }
-        }
-
         public T GetComponent<T>()
         {
             return gameObjectValue.GetComponent<T>();
         }
 
-        public T[] GetComponents<T>()
-        {
-            return gameObjectValue.GetComponents<T>();
-        }
-
         public T GetComponentInChildren<T>()
         {
             return gameObjectValue.GetComponentInChildren<T>();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return gameObjectValue.GetComponentInChildren<T>(includeInactive);
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -60,16 +44,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>()
         {
             return gameObjectValue.GetComponentInParent<T>();
-        }
-
-        public void SendMessage(string methodName)
-        {
-            gameObjectValue.SendMessage(methodName);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            gameObjectValue.SendMessage(methodName, value);
         }
     }
 

@@ -80,11 +80,6 @@ namespace UnityEngine
             return Clone(original, position, rotation, parent);
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Clone(original, null, null, null);
-        }
-
         static Object Clone(Object original, Vector3? position, Quaternion? rotation, Transform parent)
         {
             if (IsNull(original))

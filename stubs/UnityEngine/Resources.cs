@@ -55,11 +55,6 @@ namespace UnityEngine
             return asset;
         }
 
-        public static T Load<T>(string path) where T : Object
-        {
-            return Load(path) as T;
-        }
-
         public static void UnloadAsset(Object assetToUnload)
         {
             foreach (KeyValuePair<string, Object> pair in new List<KeyValuePair<string, Object>>(cache))

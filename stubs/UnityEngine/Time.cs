@@ -8,7 +8,6 @@ namespace UnityEngine
         public static float timeScale = 1f;
 
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static int frameCount { get; internal set; }
 
@@ -16,7 +15,6 @@ namespace UnityEngine
         {
             timeScale = 1f;
             deltaTime = 0f;
-            unscaledDeltaTime = 0f;
             time = 0f;
             frameCount = 0;
         }
@@ -37,10 +35,6 @@ namespace UnityEngine
         public static void LogError(object message)
         {
             Console.Out.WriteLine(message);
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir)
-        {
         }
 
         public static void DrawRay(Vector3 start, Vector3 dir, Color color)
