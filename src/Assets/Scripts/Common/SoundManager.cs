@@ -8,9 +8,7 @@ public class SoundManager : MonoBehaviour
 	public string			bgmName;
 	public bool				isPlayBGM;
 
-	public string			lastSFXName;
 	public HashSet<string>	loopSFXNames	= new HashSet<string>();
-	public HashSet<string>	preloadSFXNames	= new HashSet<string>();
 
 	public static SoundManager Instance
 	{
@@ -55,10 +53,6 @@ public class SoundManager : MonoBehaviour
 		{
 			loopSFXNames.Add(name);
 		}
-		else
-		{
-			lastSFXName = name;
-		}
 	}
 
 	public void StopSFX(string name)
@@ -68,7 +62,6 @@ public class SoundManager : MonoBehaviour
 
 	public void PreloadSFX(string name)
 	{
-		preloadSFXNames.Add(name);
 	}
 	#endregion
 }

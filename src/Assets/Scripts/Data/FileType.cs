@@ -1,6 +1,4 @@
 public enum FileType
 {
 	prefab,
-	texture,
-	text,
 }

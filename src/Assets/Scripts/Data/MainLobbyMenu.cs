@@ -1,10 +1,7 @@
 public enum MainLobbyMenu
 {
-	SingleStage,
-	SingleMode,
 	Multi,
 	ItemShop,
-	ChargeShop,
 
 	Size,
 }

@@ -10,7 +10,6 @@ public class PopupDialogController : MonoBehaviour
     public GameObject listener;
     public string okFunction;
     public string cancelFunction;
-    public string thirdFunction;
     public bool isBackKeyEnable;
 
     public static GameObject Create(string title, string desc, PopupType type, GameObject listener = null, string okFunction = "", string cancelFunction = "", string thirdFunction = "", bool isBackKeyEnable = true)
@@ -25,7 +24,6 @@ public class PopupDialogController : MonoBehaviour
         popup.listener = listener;
         popup.okFunction = okFunction;
         popup.cancelFunction = cancelFunction;
-        popup.thirdFunction = thirdFunction;
         popup.isBackKeyEnable = isBackKeyEnable;
 
         return popupObject;
