@@ -133,14 +133,10 @@ namespace UnityEngine
             return null;
         }
 
+        // On an inactive object, its inactive children are searched too.
         public T GetComponentInChildren<T>()
         {
-            return GetComponentInChildren<T>(false);
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            T[] found = GetComponentsInChildren<T>(includeInactive || !activeInHierarchy);
+            T[] found = GetComponentsInChildren<T>(!activeInHierarchy);
             return found.Length > 0 ? found[0] : default(T);
         }
 

@@ -199,18 +199,21 @@ namespace UnityEngine
 
         #region Values
 
+        static bool IsList(Type type)
+        {
+            return type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>));
+        }
+
         static bool IsReference(Type type)
         {
-            if (type.IsArray)
-                return IsReference(type.GetElementType());
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-                return IsReference(type.GetGenericArguments()[0]);
+            if (IsList(type))
+                return IsReference(ElementType(type));
             return type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
         }
 
         static object Resolve(GameObject root, JsonElement e, Type type)
         {
-            if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
+            if (IsList(type))
                 return ConvertList(e, type, v => Resolve(root, v, ElementType(type)));
             if (e.ValueKind == JsonValueKind.Null)
                 return null;
@@ -265,7 +268,7 @@ namespace UnityEngine
                     return new Color(v[0], v[1], v[2], n > 3 ? v[3] : 1f);
                 return new Vector3(v[0], v[1], v[2]);
             }
-            if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
+            if (IsList(type))
                 return ConvertList(e, type, v => Convert(v, ElementType(type)));
             if (type.IsEnum)
                 return e.ValueKind == JsonValueKind.String ? Enum.Parse(type, e.GetString()) : Enum.ToObject(type, e.GetInt64());

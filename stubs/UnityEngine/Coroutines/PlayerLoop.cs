@@ -133,16 +133,10 @@ namespace UnityEngine
             Send(behaviours, "Update");
             Send(behaviours, "LateUpdate");
 
+            PruneRoutines();
             foreach (Coroutine c in routines.ToArray())
             {
-                if (c.done)
-                    continue;
-                if (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy)
-                {
-                    c.Stop();
-                    continue;
-                }
-                if (c.IsDue())
+                if (!c.done && c.IsDue())
                     c.Step();
             }
             routines.RemoveAll(c => c.done);
@@ -286,17 +280,16 @@ namespace UnityEngine
         // Awake once, then OnEnable each time the component becomes active.
         internal static void AwakeComponent(Component c)
         {
-            bool awoken = c.awoken;
+            bool isFirst = !c.awoken;
             c.awoken = true;
-            if (c is MonoBehaviour b)
-            {
-                MethodInfo m = awoken ? null : FindMessage(c.GetType(), "Awake", 0);
-                if (m != null)
-                    Invoke(c, m, null);
-                m = FindMessage(c.GetType(), "OnEnable", 0);
-                if (m != null && b.enabled && b.gameObject.activeInHierarchy)
-                    Invoke(c, m, null);
-            }
+            if (!(c is MonoBehaviour b))
+                return;
+            MethodInfo awake = FindMessage(b.GetType(), "Awake", 0);
+            if (isFirst && awake != null)
+                Invoke(b, awake, null);
+            MethodInfo onEnable = FindMessage(b.GetType(), "OnEnable", 0);
+            if (onEnable != null && b.enabled && b.gameObject.activeInHierarchy)
+                Invoke(b, onEnable, null);
         }
 
         internal static void AwakeTree(GameObject go)
