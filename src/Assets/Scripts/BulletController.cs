@@ -163,7 +163,7 @@ public class BulletController : MonoBehaviour
 
                     TargetBoardContatiner targetBoardContatiner = ClientUtil.FindParentsByType<TargetBoardContatiner>(hit.collider.gameObject.transform);
                     gameObject.transform.parent = hit.collider.gameObject.transform.parent;
-                    if (addScore == -1 && int.Parse(hit.collider.gameObject.name) > 0)
+                    if (addScore == -1 && int.Parse(hit.collider.gameObject.name) >= 0)
                     {
                         addScore = 0;
                     }
@@ -171,7 +171,7 @@ public class BulletController : MonoBehaviour
                     GameObject hitObj = Instantiate(Common.ResourceLoad("Prefabs/BulletHole/default_bullethole"), hit.point,
                         Quaternion.identity, hit.collider.gameObject.transform.parent) as GameObject;
 
-                    if (targetBoardContatiner.targetHitEffect == null)
+                    if (null == targetBoardContatiner || targetBoardContatiner.targetHitEffect == null)
                     {
                         Instantiate(Common.ResourceLoad("Prefabs/Effect/BulletHit_Brick"), hit.point - new Vector3(0, 0, 0.3f)
                      , Quaternion.Euler(new Vector3(0, 180, 0)));
@@ -182,7 +182,7 @@ public class BulletController : MonoBehaviour
                             , Quaternion.Euler(new Vector3(0, 180, 0)));
                     }
 
-                    if (targetBoardContatiner.targetHitSoundName == null || targetBoardContatiner.targetHitSoundName.Length == 0)
+                    if (null == targetBoardContatiner || targetBoardContatiner.targetHitSoundName == null || targetBoardContatiner.targetHitSoundName.Length == 0)
                     {
                         SoundManager.Instance.PlaySFX("std_target_default");
                     }
@@ -191,7 +191,7 @@ public class BulletController : MonoBehaviour
                         SoundManager.Instance.PlaySFX(targetBoardContatiner.targetHitSoundName);
                     }
 
-                    if (targetBoardContatiner.targetDestoryScore > 0 && addScore > 0)
+                    if (null != targetBoardContatiner && targetBoardContatiner.targetDestoryScore > 0 && addScore > 0)
                     {
                         targetBoardContatiner.targetDestoryScore -= addScore;
                     }

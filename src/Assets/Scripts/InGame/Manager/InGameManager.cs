@@ -2089,7 +2089,7 @@ public class InGameManager : MonoBehaviour
                 }
             }
             
-            if (addScore > 0 || beforeHitObject != null)
+            if (addScore > 0 && beforeHitObject != null)
             {
                 float gettingScore = Vector3.Distance(beforeHitObject.transform.parent.FindChild("12").transform.position, bulletController.GetComponent<BulletController>().hittedPosition) * 30;
                 gettingScore = (int)(gettingScore * 100)/(float)100;
