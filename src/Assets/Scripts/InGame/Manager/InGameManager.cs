@@ -666,7 +666,7 @@ public class InGameManager : MonoBehaviour
                 asyncSceneOper.allowSceneActivation = true;
 
                 SoundManager.Instance.StopBGM();
-                break;
+                yield break;
             }
             
             yield return null;
