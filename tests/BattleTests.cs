@@ -107,6 +107,36 @@ public class BattleTests
     }
 
     [Fact]
+    public void PacketsCarryTheirNumbersTheSameUnderALocaleWithADecimalComma()
+    {
+        CultureInfo before = CultureInfo.CurrentCulture;
+        CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = comma;
+        try
+        {
+            HostRun run = Round(NetBattle(), board, nine);
+            Assert.Contains("\"hitZ\":\"14.9\"", run.Text);
+            Assert.Contains("RivalInfo/scoreLabel: 9", run.Text);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = before;
+        }
+    }
+
+    [Fact]
+    public void AHandlerForAPacketTypeGetsThePacketRead()
+    {
+        NetBattle();
+        Packet_EmoticonChat received = null;
+        NetworkManager.Instance.SetEventRecvFunction<Packet_EmoticonChat>(PacketHeader.EmoticonChat, packet => received = packet);
+        Room.Receive("{\"header\":\"EmoticonChat\",\"emoticonIndex\":4}");
+        Assert.Equal(4, received.emoticonIndex);
+    }
+
+    [Fact]
     public void WhenTheRivalLeavesThePopupLeadsToMyWinWithoutRematch()
     {
         HostRun run = NetBattle().Do("wait 3", "leave");

@@ -59,7 +59,7 @@ public class NetworkManager : MonoBehaviour
 #region Packet
 	public void SetEventRecvFunction<T>(PacketHeader header, Action<T> func)
 	{
-		recvFunctions[header.ToString()] = func as Action<string>;
+		recvFunctions[header.ToString()] = func as Action<string> ?? (recvPacketStr => func(JsonMapper.ToObject<T>(recvPacketStr)));
 	}
 
 	public void SendPacket<T>(T packet)

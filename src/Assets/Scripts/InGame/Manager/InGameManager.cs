@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using TeldeDex;
 using LitJson;
 using UnityEngine.Advertisements;
@@ -3011,9 +3012,9 @@ public class InGameManager : MonoBehaviour
     {
         Packet_StartWait sendPacket = new Packet_StartWait();
         sendPacket.header = PacketHeader.StartWait.ToString();
-        sendPacket.windX = windDirection.x.ToString();
-        sendPacket.windY = windDirection.y.ToString();
-        sendPacket.windZ = windDirection.z.ToString();
+        sendPacket.windX = windDirection.x.ToString(CultureInfo.InvariantCulture);
+        sendPacket.windY = windDirection.y.ToString(CultureInfo.InvariantCulture);
+        sendPacket.windZ = windDirection.z.ToString(CultureInfo.InvariantCulture);
 
         NetworkManager.Instance.SendPacket<Packet_StartWait>(sendPacket);
     }
@@ -3022,9 +3023,9 @@ public class InGameManager : MonoBehaviour
     {
         Packet_StartWait resvPacket = JsonMapper.ToObject<Packet_StartWait>(recvPacketStr);
 
-        netRivalWind.x = float.Parse(resvPacket.windX);
-        netRivalWind.y = float.Parse(resvPacket.windY);
-        netRivalWind.z = float.Parse(resvPacket.windZ);
+        netRivalWind.x = float.Parse(resvPacket.windX, CultureInfo.InvariantCulture);
+        netRivalWind.y = float.Parse(resvPacket.windY, CultureInfo.InvariantCulture);
+        netRivalWind.z = float.Parse(resvPacket.windZ, CultureInfo.InvariantCulture);
 
         StartCoroutine(SetGameState(InGameFlowState.Network_Wait));
     }
@@ -3070,9 +3071,9 @@ public class InGameManager : MonoBehaviour
 
         Packet_MoveAim sendPacket = new Packet_MoveAim();
         sendPacket.header = PacketHeader.MoveAim.ToString();
-        sendPacket.rotX = rotValue.x.ToString();
-        sendPacket.rotY = rotValue.y.ToString();
-        sendPacket.rotZ = rotValue.z.ToString();
+        sendPacket.rotX = rotValue.x.ToString(CultureInfo.InvariantCulture);
+        sendPacket.rotY = rotValue.y.ToString(CultureInfo.InvariantCulture);
+        sendPacket.rotZ = rotValue.z.ToString(CultureInfo.InvariantCulture);
 
 
         NetworkManager.Instance.SendPacket<Packet_MoveAim>(sendPacket);
@@ -3084,9 +3085,9 @@ public class InGameManager : MonoBehaviour
         Packet_MoveAim resvPacket = JsonMapper.ToObject<Packet_MoveAim>(recvPacketStr);
 
         Vector3 netArmRotValue = new Vector3(); 
-        netArmRotValue.x = float.Parse(resvPacket.rotX);
-        netArmRotValue.y = float.Parse(resvPacket.rotY);
-        netArmRotValue.z = float.Parse(resvPacket.rotZ);
+        netArmRotValue.x = float.Parse(resvPacket.rotX, CultureInfo.InvariantCulture);
+        netArmRotValue.y = float.Parse(resvPacket.rotY, CultureInfo.InvariantCulture);
+        netArmRotValue.z = float.Parse(resvPacket.rotZ, CultureInfo.InvariantCulture);
 
         rivalPlayer.ForcePlayerRotation(netArmRotValue);
     }
@@ -3096,13 +3097,13 @@ public class InGameManager : MonoBehaviour
     {
         Packet_ShootBullet sendPacket = new Packet_ShootBullet();
         sendPacket.header = PacketHeader.ShootBullet.ToString();
-        sendPacket.rotX = rotValue.x.ToString();
-        sendPacket.rotY = rotValue.y.ToString();
-        sendPacket.rotZ = rotValue.z.ToString();
+        sendPacket.rotX = rotValue.x.ToString(CultureInfo.InvariantCulture);
+        sendPacket.rotY = rotValue.y.ToString(CultureInfo.InvariantCulture);
+        sendPacket.rotZ = rotValue.z.ToString(CultureInfo.InvariantCulture);
 
-        sendPacket.hitX = hitPosition.x.ToString();
-        sendPacket.hitY = hitPosition.y.ToString();
-        sendPacket.hitZ = hitPosition.z.ToString();
+        sendPacket.hitX = hitPosition.x.ToString(CultureInfo.InvariantCulture);
+        sendPacket.hitY = hitPosition.y.ToString(CultureInfo.InvariantCulture);
+        sendPacket.hitZ = hitPosition.z.ToString(CultureInfo.InvariantCulture);
 
         NetworkManager.Instance.SendPacket<Packet_ShootBullet>(sendPacket);
     }
@@ -3111,14 +3112,14 @@ public class InGameManager : MonoBehaviour
         Packet_ShootBullet resvPacket = JsonMapper.ToObject<Packet_ShootBullet>(recvPacketStr);
 
         Vector3 netArmRotValue = new Vector3();
-        netArmRotValue.x = float.Parse(resvPacket.rotX);
-        netArmRotValue.y = float.Parse(resvPacket.rotY);
-        netArmRotValue.z = float.Parse(resvPacket.rotZ);
+        netArmRotValue.x = float.Parse(resvPacket.rotX, CultureInfo.InvariantCulture);
+        netArmRotValue.y = float.Parse(resvPacket.rotY, CultureInfo.InvariantCulture);
+        netArmRotValue.z = float.Parse(resvPacket.rotZ, CultureInfo.InvariantCulture);
 
         Vector3 hitPosition = new Vector3();
-        hitPosition.x = float.Parse(resvPacket.hitX);
-        hitPosition.y = float.Parse(resvPacket.hitY);
-        hitPosition.z = float.Parse(resvPacket.hitZ);
+        hitPosition.x = float.Parse(resvPacket.hitX, CultureInfo.InvariantCulture);
+        hitPosition.y = float.Parse(resvPacket.hitY, CultureInfo.InvariantCulture);
+        hitPosition.z = float.Parse(resvPacket.hitZ, CultureInfo.InvariantCulture);
 
         rivalPlayer.ForceShoot(netArmRotValue, hitPosition);
     }
