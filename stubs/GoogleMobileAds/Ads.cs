@@ -79,6 +79,11 @@ namespace GoogleMobileAds.Api
             Console.Out.WriteLine("Ad: interstitial shown");
             Close();
         }
+
+        public void Destroy()
+        {
+            Console.Out.WriteLine("Ad: interstitial destroyed");
+        }
     }
 
     public class RewardedAd : Ad

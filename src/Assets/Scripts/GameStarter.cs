@@ -23,6 +23,7 @@ public class GameStarter : MonoBehaviour
         SocialManager.Instance.Initialize();
         MoveOpenMenuManager.Instance.Initialize();
         MultiAIManager.Instance.Initialize();
+        CountryCodeDatabase.Initialize();
         AdMobMediationManager.Instance.Initialize();
         UM_GameServiceManager.Instance.Connect();
 #endregion

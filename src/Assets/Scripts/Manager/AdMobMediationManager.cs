@@ -90,6 +90,8 @@ public class AdMobMediationManager : MonoBehaviour
 #region Interstitial
     public void LoadInterstitial()
     {
+        if (null != interstitial)
+            interstitial.Destroy();
         interstitial = new InterstitialAd();
         interstitial.OnAdClosed += OnInterstitialClosed;
         interstitial.LoadAd(new AdRequest());
@@ -147,7 +149,7 @@ public class AdMobMediationManager : MonoBehaviour
 
     void OnRewardedLoaded()
     {
-        if (isShowRewardedOnLoad)
+        if (isShowRewardedOnLoad && rewardedAd.IsLoaded())
         {
             isShowRewardedOnLoad = false;
             rewardedAd.Show();

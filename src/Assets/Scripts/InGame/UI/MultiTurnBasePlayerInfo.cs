@@ -18,7 +18,7 @@ public class MultiTurnBasePlayerInfo : MonoBehaviour
     public void Initialize(NetworkPlayerInfo player, string defaultName)
     {
         nameLabel.text = (player != null ? player.DisplayName : defaultName);
-        flagSprite.spriteName = (player != null && player.countryCode != null ? player.countryCode : string.Empty);
+        flagSprite.spriteName = (player != null && player.countryCode != null ? CountryCodeDatabase.GetNationalFlagName(player.countryCode) : string.Empty);
         scoreLabel.text = "0";
         shootOffLabel.text = string.Empty;
         winCount = 0;
