@@ -1,4 +1,4 @@
-// Stand-in for namespaces that the game imports but uses nothing from (Anti-Cheat Toolkit, drareria.slide, Soomla Store, TeldeDex, Unity UI); each holds one internal placeholder type, NamespaceAnchor, only so that the namespace exists.
+// Stand-in for namespaces that the game imports but uses nothing from (Anti-Cheat Toolkit, Soomla Store, Unity UI); each holds one internal placeholder type, NamespaceAnchor, only so that the namespace exists.
 
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
@@ -7,21 +7,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
     }
 }
 
-namespace drareria.slide
-{
-    internal static class NamespaceAnchor
-    {
-    }
-}
-
 namespace Soomla.Store
-{
-    internal static class NamespaceAnchor
-    {
-    }
-}
-
-namespace TeldeDex
 {
     internal static class NamespaceAnchor
     {

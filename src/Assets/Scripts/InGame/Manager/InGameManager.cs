@@ -2,14 +2,12 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using TeldeDex;
 using LitJson;
 using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
 using Assets.Scripts.Util;
 using Soomla.Store;
 using CodeStage.AntiCheat.ObscuredTypes;
-using drareria.slide;
 using UnityEngine.UI;
 
 public class InGameManager : MonoBehaviour
