@@ -339,7 +339,7 @@ public class SocialManager : MonoBehaviour
         switch (gamePlayMode)
         {
             case GamePlayMode.Single_Stage:
-                UM_GameServiceManager.Instance.SubmitScore("SingleStage", (int)Common.mainUserInfo.expValue);
+                UM_GameServiceManager.Instance.SubmitScore("SingleStage", Common.mainUserInfo.expValue);
                 break;
 
             case GamePlayMode.Single_Mode:

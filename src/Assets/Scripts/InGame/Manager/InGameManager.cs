@@ -731,9 +731,9 @@ public class InGameManager : MonoBehaviour
         stageController.isTimeOut = false;
         stageController.stageEndState = StageEndState.NotYet;
         stageController.stageData = Common.nowStageData;
-        if ((int)Common.nowStageData.limitTime != 0)
+        if (Common.nowStageData.limitTime != 0)
         {
-            stageController.remainTime = (int)Common.nowStageData.limitTime;
+            stageController.remainTime = Common.nowStageData.limitTime;
         }
 
         mainPlayer.equipGunController.remainBulletCount = Common.stageContinueAddBullet;
@@ -863,7 +863,7 @@ public class InGameManager : MonoBehaviour
         bool isAdRun = false;
         if (GameManager.Instance.showedInterstitialAdCount >= GameDataBase.GetInstance().interstitialAdGameCount)
         {
-            if (Prefs.GetInt(PrefsKeys.ReviewPopupShowCount, 0) > 0 || (int)Common.mainUserInfo.currentStageIndex > 4)
+            if (Prefs.GetInt(PrefsKeys.ReviewPopupShowCount, 0) > 0 || Common.mainUserInfo.currentStageIndex > 4)
             {
                 isAdRun = true;
             }
@@ -998,7 +998,7 @@ public class InGameManager : MonoBehaviour
 
                     RifleData repairRifleData = GameDataBase.GetInstance().GetRifleData(Common.mainUserInfo.currentRiffleIndex);
 
-                    if ((bool)Common.mainUserInfo.isAutoRepair)
+                    if (Common.mainUserInfo.isAutoRepair)
                     {
                         rifleRepairDiaPrice = repairRifleData.GetRepairPriceDia(Common.mainUserInfo.riffleDurability[Common.mainUserInfo.currentRiffleIndex]);
                         rifleRepairGoldPrice = repairRifleData.GetRepairPriceGold(Common.mainUserInfo.riffleDurability[Common.mainUserInfo.currentRiffleIndex]);
@@ -1023,7 +1023,7 @@ public class InGameManager : MonoBehaviour
                     }
                     else if (GameManager.Instance.gamePlayMode == GamePlayMode.Single_Mode)
                     {
-                        singleModeInfoTop.Initialize((long)Common.mainUserInfo.singleModeBestScore[(int)Common.singleModeData.index]);
+                        singleModeInfoTop.Initialize(Common.mainUserInfo.singleModeBestScore[Common.singleModeData.index]);
                         singleModeInfoTop.gameObject.SetActive(true);
                     }
                     else if (GameManager.Instance.gamePlayMode == GamePlayMode.Single_Mini)
@@ -1142,7 +1142,7 @@ public class InGameManager : MonoBehaviour
 
                         startGroup.SetActive(false);
                         exitButton.SetActive(true);
-                        if ((int)Common.nowStageData.limitTime > 0)
+                        if (Common.nowStageData.limitTime > 0)
                         {
                             inGameTimmerObject.SetActive(true);
                         }
@@ -1182,7 +1182,7 @@ public class InGameManager : MonoBehaviour
                         stageControlLogicUpdate = StartCoroutine(stageController.LogicUpdate());
 
                         exitButton.SetActive(true);
-                        if ((int)Common.nowStageData.limitTime > 0)
+                        if (Common.nowStageData.limitTime > 0)
                         {
                             inGameTimmerObject.SetActive(true);
                         }
@@ -1895,7 +1895,7 @@ public class InGameManager : MonoBehaviour
                                 float displayNextExp = GameDataBase.GetInstance().DisplayNextExp(Common.mainUserInfo.level);
 
                                 stageSuccessResultGroup.transform.FindChild("UserInfoGroup/Progress Bar/ProgressLabel").GetComponent<UILabel>().text = string.Format("{0}/{1}", displayExp, displayNextExp);
-                                stageSuccessResultGroup.transform.FindChild("UserInfoGroup/Progress Bar").GetComponent<UISlider>().value = (float)displayExp / displayNextExp;
+                                stageSuccessResultGroup.transform.FindChild("UserInfoGroup/Progress Bar").GetComponent<UISlider>().value = displayExp / displayNextExp;
                             }
 
                             stageSuccessResultGroup.transform.FindChild("UserInfoGroup").gameObject.SetActive(true);
@@ -1912,7 +1912,7 @@ public class InGameManager : MonoBehaviour
                         float currentRewardEXP = 0.0f;
                         while (isGetRewradEXP)
                         {
-                            float timer = (20.0f * ((int)Common.nowStageData.rewardExp / 10));
+                            float timer = (20.0f * (Common.nowStageData.rewardExp / 10));
                             beforeExp += Time.deltaTime * timer;
                             currentRewardEXP += Time.deltaTime * timer;
 
@@ -1948,7 +1948,7 @@ public class InGameManager : MonoBehaviour
                                     float displayExp = GameDataBase.GetInstance().DisplayExp(beforeLevel, Common.mainUserInfo.expValue + Common.nowStageData.rewardExp);
                                     float displayNextExp = GameDataBase.GetInstance().DisplayNextExp(beforeLevel);
                                     stageSuccessResultGroup.transform.FindChild("UserInfoGroup/Progress Bar/ProgressLabel").GetComponent<UILabel>().text = string.Format("{0}/{1}", displayExp, displayNextExp);
-                                    stageSuccessResultGroup.transform.FindChild("UserInfoGroup/Progress Bar").GetComponent<UISlider>().value = (float)displayExp / displayNextExp;
+                                    stageSuccessResultGroup.transform.FindChild("UserInfoGroup/Progress Bar").GetComponent<UISlider>().value = displayExp / displayNextExp;
                                 }
                                 break;
                             }
@@ -1961,7 +1961,7 @@ public class InGameManager : MonoBehaviour
 
                         if (isGetRewradEXP)
                         {
-                            isLevelup = Common.mainUserInfo.SetUserExpIsLevelUp((int)Common.nowStageData.rewardExp);
+                            isLevelup = Common.mainUserInfo.SetUserExpIsLevelUp(Common.nowStageData.rewardExp);
                         }
 
                         Common.mainUserInfo.SaveData();
@@ -1976,7 +1976,7 @@ public class InGameManager : MonoBehaviour
                             float displayExp = GameDataBase.GetInstance().DisplayExp(Common.mainUserInfo.level, Common.mainUserInfo.expValue);
                             float displayNextExp = GameDataBase.GetInstance().DisplayNextExp(Common.mainUserInfo.level);
                             stageSuccessResultGroup.transform.FindChild("UserInfoGroup/Progress Bar/ProgressLabel").GetComponent<UILabel>().text = string.Format("{0}/{1}", displayExp, displayNextExp);
-                            stageSuccessResultGroup.transform.FindChild("UserInfoGroup/Progress Bar").GetComponent<UISlider>().value = (float)displayExp / displayNextExp;
+                            stageSuccessResultGroup.transform.FindChild("UserInfoGroup/Progress Bar").GetComponent<UISlider>().value = displayExp / displayNextExp;
                         }
                         
                         if (isLevelup)
@@ -2001,7 +2001,7 @@ public class InGameManager : MonoBehaviour
                         stageSuccessResultGroup.transform.Find("Buttons/MainButton").GetComponent<UIGrid>().repositionNow = true;
                         SocialManager.Instance.UpdateAchievementDatas();
 
-                        if (!isOpenMenu && Prefs.GetInt(PrefsKeys.ReviewPopupShowCount, 0) <= 0 && (int)Common.mainUserInfo.currentStageIndex > 4)
+                        if (!isOpenMenu && Prefs.GetInt(PrefsKeys.ReviewPopupShowCount, 0) <= 0 && Common.mainUserInfo.currentStageIndex > 4)
                         {
                             yield return new WaitForSeconds(1);
                             isReviewPopup = true;
@@ -2040,18 +2040,18 @@ public class InGameManager : MonoBehaviour
     {
         if (nowMedal == MedalType.BronzeMedal)
         {
-            return (int)Common.nowStageData.rewardGold0;
+            return Common.nowStageData.rewardGold0;
         }
         else if (nowMedal == MedalType.SilverMedal)
         {
-            return (int)Common.nowStageData.rewardGold1;
+            return Common.nowStageData.rewardGold1;
         }
         else if (nowMedal == MedalType.GoldMedal)
         {
-            return (int)Common.nowStageData.rewardGold2;
+            return Common.nowStageData.rewardGold2;
         }
 
-        return (int)Common.nowStageData.rewardGold0;
+        return Common.nowStageData.rewardGold0;
     }
 
     public void ReachedBullet(int addScore, GameObject bulletController, int addScoreBonus = 0, bool isHeadShot = false)
@@ -2871,7 +2871,7 @@ public class InGameManager : MonoBehaviour
 
     public void OnSelectedEmoticon(GameObject selectedButton)
     {
-        int emoticonIndex = int.Parse(selectedButton.name.ToString());
+        int emoticonIndex = int.Parse(selectedButton.name);
         SendEmotionChat(emoticonIndex);
 
         multiTunbaseInfoTop.playerInfos[0].SetEmoticon(emoticonIndex);
@@ -3297,15 +3297,15 @@ public class InGameManager : MonoBehaviour
     {
         RifleData rifleData = GameDataBase.GetInstance().GetRifleData(Common.mainUserInfo.currentRiffleIndex);
 
-        if ((int)rifleData.durability <= 0 && weaponRepairAlert.activeInHierarchy)
+        if (rifleData.durability <= 0 && weaponRepairAlert.activeInHierarchy)
         {
             Common.InGmaeManager.weaponRepairAlert.SetActive(false);
         }
-        else if ((int)rifleData.durability > 0 && Common.mainUserInfo.riffleDurability[Common.mainUserInfo.currentRiffleIndex] > 0 && weaponRepairAlert.activeInHierarchy)
+        else if (rifleData.durability > 0 && Common.mainUserInfo.riffleDurability[Common.mainUserInfo.currentRiffleIndex] > 0 && weaponRepairAlert.activeInHierarchy)
         {
             Common.InGmaeManager.weaponRepairAlert.SetActive(false);
         }
-        else if ((int)rifleData.durability > 0 && Common.mainUserInfo.riffleDurability[Common.mainUserInfo.currentRiffleIndex] <= 0 && !weaponRepairAlert.activeInHierarchy)
+        else if (rifleData.durability > 0 && Common.mainUserInfo.riffleDurability[Common.mainUserInfo.currentRiffleIndex] <= 0 && !weaponRepairAlert.activeInHierarchy)
         {
             Common.InGmaeManager.weaponRepairAlert.SetActive(true);
         }

@@ -174,19 +174,19 @@ public class MultiAIManager : MonoBehaviour
 				}
 				
 				if (isX)
-					targetX = ai_10PointTargetCenter_x + (float)UnityEngine.Random.Range (readyXMin, readyXMax) * standard;
+					targetX = ai_10PointTargetCenter_x + UnityEngine.Random.Range (readyXMin, readyXMax) * standard;
 				else
-					targetX = ai_10PointTargetCenter_x - (float)UnityEngine.Random.Range (readyXMin, readyXMax) * standard;
+					targetX = ai_10PointTargetCenter_x - UnityEngine.Random.Range (readyXMin, readyXMax) * standard;
 				
 				if (isY)
-					targetY = ai_10PointTargetCenter_y + (float)UnityEngine.Random.Range (readyXMin, readyXMax) * standard;
+					targetY = ai_10PointTargetCenter_y + UnityEngine.Random.Range (readyXMin, readyXMax) * standard;
 				else
-					targetY = ai_10PointTargetCenter_y - (float)UnityEngine.Random.Range (readyXMin, readyXMax) * standard;
+					targetY = ai_10PointTargetCenter_y - UnityEngine.Random.Range (readyXMin, readyXMax) * standard;
 			}
 		}
 
-		targetPosition.x = (float)System.Math.Round ((double)targetX, 3);
-		targetPosition.y = (float)System.Math.Round ((double)targetY, 3);
+		targetPosition.x = (float)System.Math.Round (targetX, 3);
+		targetPosition.y = (float)System.Math.Round (targetY, 3);
 
 		if (GameManager.Instance.gamePlayMode == GamePlayMode.Multi_1) 
 		{
