@@ -1692,7 +1692,7 @@ public class InGameManager : MonoBehaviour
                     {
                         if (NetworkManager.Instance.isMyWin)
                         {
-                            Common.mainUserInfo.SetMultiScore(Common.multiPrize[(int)GameManager.Instance.gamePlayMode - 3]);
+                            Common.mainUserInfo.SetMultiScore(Common.multiPrize[(int)GameManager.Instance.gamePlayMode - (int)GamePlayMode.Multi_1]);
 
                             if (GameManager.Instance.multiWinPrice > 0)
                             {

@@ -27,7 +27,7 @@ public class MultiResultController : MonoBehaviour
         if (isMyWin)
         {
             prizeLabel.text = "+" + FMUtil.FormatComma(GameManager.Instance.multiWinPrice);
-            battlePointLabel.text = "+" + FMUtil.FormatComma(Common.multiPrize[(int)GameManager.Instance.gamePlayMode - 3]);
+            battlePointLabel.text = "+" + FMUtil.FormatComma(Common.multiPrize[(int)GameManager.Instance.gamePlayMode - (int)GamePlayMode.Multi_1]);
         }
         else
         {
