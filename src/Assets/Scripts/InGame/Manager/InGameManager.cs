@@ -223,8 +223,7 @@ public class InGameManager : MonoBehaviour
         {
             Prefs.Initialize();
 
-            GameDataBase loadFile = GameDataBase.GetInstance();
-            loadFile.LoadData();
+            GameDataBase.GetInstance().LoadData();
             Common.mainUserInfo = new UserInfo();
             Common.mainUserInfo.LoadData();
             Common.mainUserInfo.currentStageIndex = 300;

@@ -225,20 +225,12 @@ public class MultiAIManager : MonoBehaviour
 
 	public string GetAIPlaterName()
 	{
-		string name = "Sophia";
-		
-		name = aiPlayerNames [UnityEngine.Random.Range (0, aiPlayerNames.Length)];
-		
-		return name;
+		return aiPlayerNames [UnityEngine.Random.Range (0, aiPlayerNames.Length)];
 	}
 	
 	public string GetAIPlaterCountryCode()
 	{
-		string countryCode = "UN";
-		
-		countryCode = aiPlayerCountryCodes [UnityEngine.Random.Range (0, aiPlayerCountryCodes.Length)];
-		
-		return countryCode;
+		return aiPlayerCountryCodes [UnityEngine.Random.Range (0, aiPlayerCountryCodes.Length)];
 	}
 	
 	public Texture2D GetAIPlaterIcon()
