@@ -1298,14 +1298,14 @@ public class InGameManager : MonoBehaviour
                         {
                             if (NetworkManager.Instance.turnCount % 2 == 0 && !NetworkManager.Instance.isDeathMatch)
                             {
-                                int isMyWinPlayer = 0;
+                                int setWinner = 0;
                                 if (NetworkManager.Instance.myScore < NetworkManager.Instance.rivalScore)
                                 {
-                                    isMyWinPlayer = 1;
+                                    setWinner = 1;
                                 }
                                 else if (NetworkManager.Instance.myScore == NetworkManager.Instance.rivalScore)
                                 {
-                                    isMyWinPlayer = 2;
+                                    setWinner = 2;
                                 }
 
                                 foreach (GameObject targetObject in player_WinEffectObject)
@@ -1313,7 +1313,7 @@ public class InGameManager : MonoBehaviour
                                     targetObject.SetActive(false);
                                 }
 
-                                player_WinEffectObject[isMyWinPlayer].SetActive(true);
+                                player_WinEffectObject[setWinner].SetActive(true);
 
                                 setWinnerGroup.transform.FindChild("TurnLabel").GetComponent<UILabel>().text = string.Format(StringDatabase.GetString("UI_MultiBattleSet"), (NetworkManager.Instance.setTurn + 1).ToString());
                                 setWinnerGroup.transform.FindChild("Player1Name").GetComponent<UILabel>().text = (NetworkManager.Instance.myPlayer != null ? NetworkManager.Instance.myPlayer.DisplayName : "PLAYER1");
@@ -1327,18 +1327,18 @@ public class InGameManager : MonoBehaviour
 
                                 SoundManager.Instance.PlaySFX("std_clearstage");
 
-                                confettiEffect.SetActive(isMyWinPlayer == 0);
+                                confettiEffect.SetActive(setWinner == 0);
                                 yield return new WaitForSeconds(1);
 
-                                if (isMyWinPlayer == 2)
+                                if (setWinner == 2)
                                 {
                                     multiTunbaseInfoTop.playerInfos[0].SetWinTrophy(true);
                                     multiTunbaseInfoTop.playerInfos[1].SetWinTrophy(true);
                                 }
                                 else
                                 {
-                                    multiTunbaseInfoTop.playerInfos[isMyWinPlayer].SetWinTrophy(true);
-                                    multiTunbaseInfoTop.playerInfos[(isMyWinPlayer + 1) % 2].SetWinTrophy(false);
+                                    multiTunbaseInfoTop.playerInfos[setWinner].SetWinTrophy(true);
+                                    multiTunbaseInfoTop.playerInfos[(setWinner + 1) % 2].SetWinTrophy(false);
                                 }
 
                                 SoundManager.Instance.PlaySFX("std_ingame_ui_impact", 0.5f);
@@ -1347,7 +1347,7 @@ public class InGameManager : MonoBehaviour
 
                                 NetworkManager.Instance.ResetScore();
 
-                                NetworkManager.Instance.turnWinInfo[NetworkManager.Instance.setTurn] = isMyWinPlayer;
+                                NetworkManager.Instance.turnWinInfo[NetworkManager.Instance.setTurn] = setWinner;
                                 multiTunbaseInfoTop.ResetScore(false, 0);
                                 multiTunbaseInfoTop.ResetScore(true, 0);
                                 NetworkManager.Instance.setTurn++;
@@ -2900,27 +2900,27 @@ public class InGameManager : MonoBehaviour
 
     public void OnReloadSpeedZoom(GameObject selectedButton)
     {
-        RifleData nowRepairRifleData = mainPlayer.userInfo.GetEquipRifleData();
+        RifleData equipRifleData = mainPlayer.userInfo.GetEquipRifleData();
 
-        nowRepairRifleData.reloadSpeed += selectedButton.name.Contains("+") ? 0.05f : -0.05f;
+        equipRifleData.reloadSpeed += selectedButton.name.Contains("+") ? 0.05f : -0.05f;
 
         reloadSpeedValueLabel.text = mainPlayer.userInfo.GetAddReloadSpeed().ToString("0%");
     }
 
     public void OnBulletFlySpeedZoom(GameObject selectedButton)
     {
-        RifleData nowRepairRifleData = mainPlayer.userInfo.GetEquipRifleData();
+        RifleData equipRifleData = mainPlayer.userInfo.GetEquipRifleData();
 
-        nowRepairRifleData.power += selectedButton.name.Contains("+") ? 0.5f : -0.5f;
+        equipRifleData.power += selectedButton.name.Contains("+") ? 0.5f : -0.5f;
 
         bulletSpeedValueLabel.text = mainPlayer.userInfo.GetAddBulletSpeed().ToString("0%");
     }
 
     public void OnDecWindPower(GameObject selectedButton)
     {
-        BulletData nowRepairBulletData = mainPlayer.userInfo.GetEquipBulletDate();
+        BulletData equipBulletData = mainPlayer.userInfo.GetEquipBulletDate();
 
-        nowRepairBulletData.decreaseWind += selectedButton.name.Contains("+") ? 0.01f : -0.01f;
+        equipBulletData.decreaseWind += selectedButton.name.Contains("+") ? 0.01f : -0.01f;
 
         decWindPowerLabel.text = mainPlayer.userInfo.GetDecreaseWindPower().ToString("0%");
     }

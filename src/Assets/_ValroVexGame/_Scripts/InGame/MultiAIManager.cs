@@ -147,19 +147,19 @@ public class MultiAIManager : MonoBehaviour
 				}
 			}
 
-			float readyXMin = 0.04f;
-			float readyXMax = 0.06f;
+			float offsetMin = 0.04f;
+			float offsetMax = 0.06f;
 			
 			if (targetNo > 10) 
 			{
 				if(GameManager.Instance.gamePlayMode == GamePlayMode.Multi_1)
 				{
-					targetX = UnityEngine.Random.Range (ai_12PointTargetCenter_x - readyXMin, ai_12PointTargetCenter_x + readyXMin);
-					targetY = UnityEngine.Random.Range (ai_12PointTargetCenter_y - readyXMin, ai_12PointTargetCenter_y + readyXMin);
+					targetX = UnityEngine.Random.Range (ai_12PointTargetCenter_x - offsetMin, ai_12PointTargetCenter_x + offsetMin);
+					targetY = UnityEngine.Random.Range (ai_12PointTargetCenter_y - offsetMin, ai_12PointTargetCenter_y + offsetMin);
 				}else
 				{
-					targetX = UnityEngine.Random.Range (ai_12PointTargetCenter_x - readyXMax, ai_12PointTargetCenter_x + readyXMax);
-					targetY = UnityEngine.Random.Range (ai_12PointTargetCenter_y - readyXMax, ai_12PointTargetCenter_y + readyXMax);
+					targetX = UnityEngine.Random.Range (ai_12PointTargetCenter_x - offsetMax, ai_12PointTargetCenter_x + offsetMax);
+					targetY = UnityEngine.Random.Range (ai_12PointTargetCenter_y - offsetMax, ai_12PointTargetCenter_y + offsetMax);
 				}
 			} else 
 			{
@@ -169,19 +169,19 @@ public class MultiAIManager : MonoBehaviour
 					standard = 1;
 				} else {
 					standard = 1;
-					readyXMin = 0.0f;
-					readyXMax = 0.03f;
+					offsetMin = 0.0f;
+					offsetMax = 0.03f;
 				}
 				
 				if (isX)
-					targetX = ai_10PointTargetCenter_x + UnityEngine.Random.Range (readyXMin, readyXMax) * standard;
+					targetX = ai_10PointTargetCenter_x + UnityEngine.Random.Range (offsetMin, offsetMax) * standard;
 				else
-					targetX = ai_10PointTargetCenter_x - UnityEngine.Random.Range (readyXMin, readyXMax) * standard;
+					targetX = ai_10PointTargetCenter_x - UnityEngine.Random.Range (offsetMin, offsetMax) * standard;
 				
 				if (isY)
-					targetY = ai_10PointTargetCenter_y + UnityEngine.Random.Range (readyXMin, readyXMax) * standard;
+					targetY = ai_10PointTargetCenter_y + UnityEngine.Random.Range (offsetMin, offsetMax) * standard;
 				else
-					targetY = ai_10PointTargetCenter_y - UnityEngine.Random.Range (readyXMin, readyXMax) * standard;
+					targetY = ai_10PointTargetCenter_y - UnityEngine.Random.Range (offsetMin, offsetMax) * standard;
 			}
 		}
 
