@@ -58,6 +58,7 @@ public class BattleTests
         HostRun run = AiBattle(board);
 
         Assert.Contains("multiTunbaseInfoTop/RivalInfo/nameLabel: ", run.Text);
+        Assert.Matches("RivalInfo/flagSprite: \\[flag_(un|us)\\]", run.Text);
         Assert.Matches("RivalInfo/scoreLabel: (8|9|10)", run.Text);
         Assert.Contains("RivalInfo/emoticonSprite: [emoticon_", run.Text);
         Assert.Contains("multiResultContainer/resultLabel: YOU WIN", run.Text);

@@ -6,7 +6,7 @@ public static class CountryCodeDatabase
 
     public static void Initialize()
     {
-        string[] countryCodes = { "KR", "US", "JP", "CN", "TW", "GB", "DE", "FR", "ES", "IT", "CA", "BR", "RU" };
+        string[] countryCodes = { "KR", "US", "UN", "JP", "CN", "TW", "GB", "DE", "FR", "ES", "IT", "CA", "BR", "RU" };
         foreach (string countryCode in countryCodes)
         {
             nationalFlagNames[countryCode] = "flag_" + countryCode.ToLower();
